@@ -1,0 +1,35 @@
+/*
+ * Wraps the international-area check so that any failure reads as false.
+ */
+using WellaRex.Common.Helper;
+using System;
+using System.Globalization;
+
+namespace WellaRex.UpgradeVersion.Tool
+{
+    public class ActiveLocalTime
+    {
+        /// <summary>
+        /// Returns the LocatInternet.IsInternationalArea() result, and any exception thrown in the
+        /// block yields false.
+        /// </summary>
+        public static bool IsInternation()
+        {
+            try
+            {
+                var rl = RegionInfo.CurrentRegion;
+                var ctry = rl.TwoLetterISORegionName;
+                if (LocatInternet.IsInternationalArea())
+                {
+                    return true;
+                }
+
+                return false;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+    }
+}
