@@ -1,0 +1,22 @@
+using System;
+using System.Linq;
+using Xunit;
+using ZenveTor.Utils;
+
+namespace WellaRex.Tests
+{
+    public class ZenveTorTests
+    {
+        [Fact]
+        public void FailedReportIsKeptForTodayUntilDeleted()
+        {
+            var msg = "{\"test\":\"" + Guid.NewGuid() + "\"}";
+
+            DBHelper.SetUploadFailString(msg);
+            Assert.Contains(msg, DBHelper.GetUploadFailStringForToday());
+
+            DBHelper.DeleteUploadFailString(msg);
+            Assert.DoesNotContain(msg, DBHelper.GetUploadFailStringForToday());
+        }
+    }
+}
