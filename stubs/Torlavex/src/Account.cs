@@ -189,3 +189,25 @@ namespace Torlavex.AppBase.Account.Impls
         public override Task LogoutAsync() => Task.CompletedTask;
     }
 }
+
+namespace Torlavex.AppBase.Account
+{
+    using Torlavex.AppBase.Account.Impls;
+
+    /// <summary>Google sign-in is a sign-in service that is not here: its login always refuses.</summary>
+    public static class GoogleAccountEx
+    {
+        public static void UseGoogleAccount(this IAccountManager accountManager)
+        {
+            accountManager.RegisterAccount(AccountType.Google.ToString(), new GoogleAccount());
+            accountManager.SetCurrentAccount(AccountType.Google.ToString());
+        }
+
+        private class GoogleAccount : AccountBase
+        {
+            public override Task<User> LoginAsync(Window parentWindow = null) => Task.FromResult<User>(null);
+            public override Task<User> UpdateUserAsync(User user) => throw new LoginException("Google sign-in is not available.");
+            public override Task LogoutAsync() => Task.CompletedTask;
+        }
+    }
+}

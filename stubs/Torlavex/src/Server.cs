@@ -21,6 +21,19 @@ namespace Torlavex.Server.Models
         public string Password { get; set; }
     }
 
+    public class G_ResetPasswordParams
+    {
+        public string Email { get; set; }
+        public string Code { get; set; }
+        public string NewPassword { get; set; }
+    }
+
+    public class G_SendVerifyCodeParams
+    {
+        public string Email { get; set; }
+        public string ProductName { get; set; }
+    }
+
     public class ApiGUserInfo
     {
         public string Id { get; set; }
@@ -53,5 +66,9 @@ namespace Torlavex.Server
         public static Task<ApiResult<ApiGUserInfo>> G_LoginByAccessToken(G_LoginByTokenParams p, ServerAppConfig config) => Refuse<ApiGUserInfo>();
 
         public static Task<ApiResult<ApiGUserInfo>> G_LoginByEmailAsync(LoginByEmailParams p, ServerAppConfig config) => Refuse<ApiGUserInfo>();
+
+        public static Task<ApiResult<object>> G_ResetPassword(G_ResetPasswordParams p, ServerAppConfig config) => Refuse<object>();
+
+        public static Task<ApiResult<object>> G_SendVerifyCode(G_SendVerifyCodeParams p, ServerAppConfig config) => Refuse<object>();
     }
 }
