@@ -6,6 +6,16 @@ using Torlavex.Common;
 
 namespace Torlavex.Analysis.Models
 {
+    public class CustomEventParams : System.Collections.Generic.Dictionary<string, object>
+    {
+    }
+
+    public class CustomEventData
+    {
+        public string EventName { get; set; }
+        public CustomEventParams Params { get; set; }
+    }
+
     public class OrderPayEventParams
     {
         public int PurchaseLength { get; set; }
@@ -28,11 +38,15 @@ namespace Torlavex.Analysis
     public interface IAnalysis
     {
         void SendOrderPayEvent(OrderPayEventParams eventParams);
+        void SendEvent(CustomEventData eventData);
     }
 
     public class AnalysisService : IAnalysis
     {
         public void SendOrderPayEvent(OrderPayEventParams eventParams)
             => TorlavexDev.Logger.Info($"order {eventParams.OrderId} paid={eventParams.State}", nameof(SendOrderPayEvent));
+
+        public void SendEvent(CustomEventData eventData)
+            => TorlavexDev.Logger.Info($"{eventData.EventName} {string.Join(", ", eventData.Params ?? new CustomEventParams())}", nameof(SendEvent));
     }
 }
