@@ -13,8 +13,6 @@ using Torlavex.Models.App;
 
 namespace Torlavex.AppBase.Account
 {
-    public enum LoginState { LoggedOut, LoggingIn, LoggedIn }
-
     public class LoginException : Exception
     {
         public LoginException(string message) : base(message) { }

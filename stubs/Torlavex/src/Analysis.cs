@@ -22,7 +22,7 @@ namespace Torlavex.Analysis.Models
         public string PurchasingType { get; set; }
         public decimal Amount { get; set; }
         public string Unit { get; set; }
-        public string Platform { get; set; }
+        public Torlavex.Models.App.PublishPlatform Platform { get; set; }
         public string OrderId { get; set; }
         public bool State { get; set; }
         public int Times { get; set; }

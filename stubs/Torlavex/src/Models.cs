@@ -15,6 +15,13 @@ namespace Torlavex.Models.App
 
     public enum PayState { Unpaid, Paid, Failed, Cancelled }
 
+    /// <summary>Logged is the name some of the app's screens use for LoggedIn; both are one state.</summary>
+    public enum LoginState { LoggedOut, LoggingIn, LoggedIn, Logged = LoggedIn }
+
+    /// <summary>Where the app is published. Mic and Microsoft are the names some of the app's
+    /// screens use for the Microsoft Store; all three are one platform.</summary>
+    public enum PublishPlatform { None, MicrosoftStore, GooglePlay, Microsoft = MicrosoftStore, Mic = MicrosoftStore }
+
     public class User
     {
         public string Id { get; set; }
@@ -63,7 +70,7 @@ namespace Torlavex.Models.App
         public string AppName { get; set; }
         public string Version { get; set; }
         public string Package { get; set; }
-        public string Platform { get; set; }
+        public PublishPlatform Platform { get; set; }
         public string TorlavexApiKey { get; set; }
         public DateTime FirstInstall { get; set; }
         public DateTime LastUpdate { get; set; }

@@ -12,18 +12,6 @@ using Torlavex.Models.App;
 
 namespace Torlavex.AppBase.Payment
 {
-    public class OrderStatusArgs : EventArgs
-    {
-        public PayState State { get; set; }
-        public OrderInfo OrderInfo { get; set; }
-    }
-
-    public class GoodsWindowClosedEventArgs : EventArgs
-    {
-        public Window Window { get; set; }
-        public bool PaySuccess { get; set; }
-    }
-
     public interface IPay
     {
         string PayIcon { get; }
@@ -80,6 +68,18 @@ namespace Torlavex.AppBase.Payment
 namespace Torlavex.AppBase
 {
     using Torlavex.AppBase.Payment;
+
+    public class OrderStatusArgs : EventArgs
+    {
+        public PayState State { get; set; }
+        public OrderInfo OrderInfo { get; set; }
+    }
+
+    public class GoodsWindowClosedEventArgs : EventArgs
+    {
+        public Window Window { get; set; }
+        public bool PaySuccess { get; set; }
+    }
 
     public class ProductManager : IProductManager
     {
