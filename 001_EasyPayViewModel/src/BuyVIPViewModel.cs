@@ -1,5 +1,6 @@
 using GalaSoft.MvvmLight.Command;
 using GoogleAnalysis.Shared;
+using DataServicesPlatform = EasyPay.Enums.DataServicesPlatform;
 using HandyControl.Controls;
 using HandyControl.Tools.Extension;
 using System;

@@ -59,7 +59,7 @@ namespace EasyPay.ViewModel
         public bool IsDisplayDoubleEleven
         {
             // Same cutoff as the VIP page, and it is also hidden for the Bz channel.
-            get { return DateTime.Now < DateTime.Parse("2021/12/01 00:00:00") && UserAccountHelper.CurrentPlatform != GoogleAnalysis.Shared.DataServicesPlatform.Bz; }
+            get { return DateTime.Now < DateTime.Parse("2021/12/01 00:00:00") && UserAccountHelper.CurrentPlatform != EasyPay.Enums.DataServicesPlatform.Bz; }
         }
         public bool IsShowDiscountNative
         {

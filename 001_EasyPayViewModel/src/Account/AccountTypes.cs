@@ -13,6 +13,16 @@ namespace EasyPay
         Loading,
         Suc,
         Fail,
+        // Names the program's other parts use for the same three states.
+        Success = Suc,
+        Succeed = Suc,
+        LoggedIn = Suc,
+        LoginSuccess = Suc,
+        LoginSuccessed = Suc,
+        LoginFailed = Fail,
+        Out = Fail,
+        Wait = Loading,
+        Untreated = Loading,
     }
 
     public enum PrivilegeStatus
@@ -31,6 +41,19 @@ namespace EasyPay
     public class UserInfo
     {
         public bool IsVIP { get; set; }
+
+        public string UserName { get; set; }
+
+        /// <summary>
+        /// End of the VIP time as date text.
+        /// </summary>
+        public string ExpiredDate { get; set; }
+    }
+
+    public enum UserAccountType
+    {
+        None,
+        Microsoft,
     }
 
     /// <summary>

@@ -4,7 +4,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading.Tasks;
+using EasyPay.WebView;
 
 namespace EasyPay
 {
@@ -16,6 +18,13 @@ namespace EasyPay
 
         public UserInfo User { get; private set; } = new UserInfo();
 
+        /// <summary>
+        /// The LY (national channel) account; null while nobody is signed in there.
+        /// </summary>
+        public UserInfo LYAccount { get; private set; }
+
+        public UserAccountType AccountType { get; private set; } = UserAccountType.None;
+
         public LoginStatus CurrentLoginStatus { get; private set; } = LoginStatus.Fail;
 
         public PrivilegeStatus CurrentLPrivilegeStatus { get; private set; } = PrivilegeStatus.Fail;
@@ -25,6 +34,15 @@ namespace EasyPay
         public event Action<LoginStatus> CurrentLoginStatusChanged;
 
         public event Action<PrivilegeStatus> CurrentPrivilegeStatusChanged;
+
+        /// <summary>
+        /// Amount, currency, VIP type, pay channel, order number and whether it was paid.
+        /// </summary>
+        public event Action<int, string, int, string, string, bool> VipPurchased;
+
+        public event Action RefreshVipState;
+
+        public event Action ContactUs;
 
         /// <summary>
         /// Loads the price list, or the given item IDs. No store answers here, so the status ends
@@ -54,6 +72,45 @@ namespace EasyPay
             return UserLoginAsync();
         }
 
+        /// <summary>
+        /// Loads the offer with the given ID; null when the store does not list it.
+        /// </summary>
+        public async Task<PrivilegeItem> GetSpecifyIdPrivilegeItem(string id)
+        {
+            await GetAllPrivilegeItem(new[] { id });
+            return Privileges.FirstOrDefault(p => p.Key == id);
+        }
+
+        /// <summary>
+        /// Opens the purchase window; source names the place it was opened from.
+        /// </summary>
+        public void ShowPurchaseView(bool fromActivity = false, string source = null)
+        {
+            Trace.WriteLine($"[EasyPay] purchase view from {source ?? "unknown"} (activity: {fromActivity})");
+            new PurchaseWebView(this).Show();
+        }
+
+        /// <summary>
+        /// The new-user coupon is used at purchase, so this opens the purchase window.
+        /// </summary>
+        public void UseNewDiscountCoupon()
+        {
+            ShowPurchaseView(true, "new_discount_coupon");
+        }
+
+        /// <summary>
+        /// Sign-in is refused (see UserLoginAsync).
+        /// </summary>
+        public void ShowLoginView()
+        {
+            UserLoginAsync();
+        }
+
+        public void ShowVipInfo()
+        {
+            Trace.WriteLine($"[EasyPay] VIP info: {(User?.IsVIP == true ? "VIP until " + User.ExpiredDate : "no VIP")}");
+        }
+
         public void SetWin32PayType(Func<LoginType> payType)
         {
             win32PayType = payType ?? win32PayType;
@@ -70,6 +127,7 @@ namespace EasyPay
         public void NotifyPurchased(int amount, string currency, int vipType, string payChannel, string purchaseOrder, bool isSuccess)
         {
             Trace.WriteLine($"[EasyPay] purchase {(isSuccess ? "paid" : "not paid")}: {amount} {currency}, VIP type {vipType}, {payChannel}, order {purchaseOrder}");
+            VipPurchased?.Invoke(amount, currency, vipType, payChannel, purchaseOrder, isSuccess);
         }
 
         private void SetLoginStatus(LoginStatus status)
