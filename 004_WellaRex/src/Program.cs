@@ -39,6 +39,8 @@ namespace WellaRex
         /// afterwards only forwards arguments.
         /// </summary>
         private static App app = null;
+        internal static string ProgIdPrefix => AppInfo.Current.ProgIdPrefix;
+        internal static string WindowTitle => AppInfo.Current.AppName;
         /// <summary>
         /// 程序启动时传过来的参数
         /// </summary>

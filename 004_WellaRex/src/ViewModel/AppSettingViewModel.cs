@@ -12,6 +12,7 @@ using GalaSoft.MvvmLight.Command;
 using HandyControl.Tools.Extension;
 using WellaRex.Common;
 using WellaRex.Common.Helper;
+using WellaRex.Utils;
 using WellaRex.FileAssociation;
 using WellaRex.FileAssociation.Microsoft.RegHelper;
 using WellaRex.Views;

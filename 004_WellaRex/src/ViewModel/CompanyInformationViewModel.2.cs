@@ -11,6 +11,7 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using WellaRex.Common;
 using WellaRex.Common.Helper;
+using WellaRex.Utils;
 using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics;

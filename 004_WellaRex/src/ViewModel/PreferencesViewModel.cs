@@ -11,6 +11,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using HandyControl.Tools.Extension;
 using WellaRex.Common.Helper;
+using WellaRex.Utils;
 using WellaRex.Help;
 using WellaRex.Views;
 using System;

@@ -24,7 +24,6 @@ using WellaRex.UpgradeVersion;
 using WellaRex.UpgradeVersion.Models;
 using WellaRex.Utils;
 using EventBuiredReport;
-using WellaRex.Windows;
 using Torlavex.AppBase.Pay;
 using System.Windows.Controls;
 
