@@ -25,3 +25,5 @@ namespace WellaRex.Visitors { }
 namespace WellaRex.Visitors.Model { }
 namespace WellaRex.ZipTools { }
 namespace WellaRex.Help.Extension { }
+namespace EasyPay.Help { }
+namespace EventBuiredReport.Model { }

@@ -1363,7 +1363,7 @@ namespace WellaRex.ViewModel
                         action = exeAction == "win10_deCompressHere" ? "win10_UnzipToCurrentFolder" : "win11_UnzipToCurrentFolder";
                         // Passes the label by name because the output path parameter is left at
                         // its default.
-                        UnzipHelper.TryStartUncompress(OperationCommand.DeCompressHere, files, action: action);
+                        UnzipHelper.TryStartUncompress(OperationCommand.DeCompressHere, files, eventLocation: action);
                         break;
                     case "deCompressToCustom":
                     case "win10_deCompressToCustom":

@@ -15,6 +15,7 @@ using WellaRex.UpgradeVersion.Models;
 using WellaRex.View;
 using Torlavex.AppBase;
 using Torlavex.Models.App;
+using AppInfo = WellaRex.Common.AppInfo;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

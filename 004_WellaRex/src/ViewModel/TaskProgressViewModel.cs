@@ -44,6 +44,7 @@ using EasyPay.WebView;
 using EventBuiredReport;
 using EasyPay.ABTest;
 using EasyPay.Help;
+using WellaRex.UpgradeVersion.Until;
 
 namespace WellaRex.ViewModel
 {
@@ -138,7 +139,7 @@ namespace WellaRex.ViewModel
             // The flag is set first so the worker callbacks stop the job. The window is then
             // closed, and CloseApp decides whether the app itself exits.
             IsCancel = true;
-            CloseAction?.Invoke(true);
+            CloseWindowAction?.Invoke(true);
             CloseApp();
         }
 
@@ -163,7 +164,7 @@ namespace WellaRex.ViewModel
                     {
                         // The progress window closes on success whether or not the job was
                         // cancelled.
-                        CloseAction?.Invoke(true);
+                        CloseWindowAction?.Invoke(true);
                         if (!IsCancel)
                         {
                             EventBuiredReport.SendToZenveTor.ReportCompletionRate(CompletionRate_EventName_Ucp, "file_ucp_finish", UnzipParams.RequestId, SettingService.Instance.IsVip);
@@ -235,7 +236,7 @@ namespace WellaRex.ViewModel
                         Application.Current.Dispatcher.Invoke(() =>
                         {
                             sucess = false;
-                            CloseAction?.Invoke(true);
+                            CloseWindowAction?.Invoke(true);
                             PromptInfoWindow.Instance.ShowTipInfo("这个压缩文件格式未知或者数据已经被损坏：\r\n" + error, 5);
                         });
                     }
@@ -301,7 +302,7 @@ namespace WellaRex.ViewModel
 
                 if (result.Item1)
                 {
-                    CloseAction?.Invoke(true);
+                    CloseWindowAction?.Invoke(true);
                     if (SettingService.Instance.IsOpenFolder)
                     {
                         // For split archives the first volume is selected. For example, "D:\x.zip"

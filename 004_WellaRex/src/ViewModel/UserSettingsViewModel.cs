@@ -9,6 +9,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using HandyControl.Tools.Extension;
 using WellaRex.Enums;
+using EasyPay.Enums;
 using System;
 
 namespace WellaRex.ViewModel

@@ -75,6 +75,18 @@ namespace Torlavex.AppBase
         public OrderInfo OrderInfo { get; set; }
     }
 
+    /// <summary>View model of a goods window: the payment manager hands it the window, loads it when
+    /// the window opens and unloads it when the window closes.</summary>
+    public interface IGoodsWindowVm
+    {
+        Window Window { get; set; }
+        bool CanOpen { get; }
+        Task LoadedAsync();
+        void Unloaded();
+        void OnPaySuccess();
+        bool CloseWindowWhenPaySuccess { get; set; }
+    }
+
     public class GoodsWindowClosedEventArgs : EventArgs
     {
         public Window Window { get; set; }
@@ -123,11 +135,29 @@ namespace Torlavex.AppBase
 
         private void Open(Type windowType, Type vmType, Window owner)
         {
+            var vm = AppManager.Current.Ioc.Resolve(vmType);
+            var goods = vm as IGoodsWindowVm;
+            if (goods != null && !goods.CanOpen)
+            {
+                return;
+            }
             var window = (Window)Activator.CreateInstance(windowType);
-            window.DataContext = AppManager.Current.Ioc.Resolve(vmType);
+            window.DataContext = vm;
             window.Owner = owner;
+            if (goods != null)
+            {
+                goods.Window = window;
+                window.Loaded += async (s, e) => await goods.LoadedAsync();
+                window.Closed += (s, e) => goods.Unloaded();
+            }
             var paid = false;
-            EventHandler<OrderStatusArgs> onStatus = (s, e) => paid |= e.State == PayState.Paid;
+            EventHandler<OrderStatusArgs> onStatus = (s, e) =>
+            {
+                if (e.State != PayState.Paid) return;
+                paid = true;
+                goods?.OnPaySuccess();
+                if (goods?.CloseWindowWhenPaySuccess == true) window.Close();
+            };
             _orderManager.OrderStatusChangedEvent += onStatus;
             window.ShowDialog();
             _orderManager.OrderStatusChangedEvent -= onStatus;

@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GalaSoft.MvvmLight.Threading;
 using Torlavex.Models.App;
+using AppInfo = WellaRex.Common.AppInfo;
 using System.Text.RegularExpressions;
 using System.Windows;
 using Torlavex.AppBase;

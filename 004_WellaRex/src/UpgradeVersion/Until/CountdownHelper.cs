@@ -7,6 +7,7 @@
 using Torlavex.AppBase;
 using Torlavex.Defines;
 using Torlavex.Models.App;
+using AppInfo = WellaRex.Common.AppInfo;
 using WellaRex.Common;
 using WellaRex.Common.Helper;
 using WellaRex.Extensions;

@@ -17,6 +17,7 @@ using GalaSoft.MvvmLight.Command;
 using Torlavex.AppBase;
 using Torlavex.Analysis.Models;
 using Torlavex.Models.App;
+using AppInfo = WellaRex.Common.AppInfo;
 using Torlavex.Tools;
 using WellaRex.Common;
 using WellaRex.Controls.WebPay;
