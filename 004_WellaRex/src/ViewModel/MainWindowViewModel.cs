@@ -259,7 +259,7 @@ namespace WellaRex.ViewModel
         /// </summary>
         public bool IsMircosoft
         {
-            get => UserAccountHelper.DefaultAccount.AccountType == UserAccountType.Microsoft && EnvironmentHelper.IsUWPEnvironment;
+            get => UserAccountHelper.DefaultAccount.AccountType == UserAccountType.Microsoft && UpgradeVersion.Tool.EnvironmentHelper.IsUWPEnvironment;
         }
 
         /// <summary>
