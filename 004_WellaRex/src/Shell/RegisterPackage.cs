@@ -64,7 +64,7 @@ namespace WellaRex.Shell
         private static void HandleLaunch(LaunchActivatedEventArgs args)
         {
             // Routes Debug output to the console and flushes it after every write.
-            Debug.Listeners.Add(new TextWriterTraceListener(Console.Out));
+            Trace.Listeners.Add(new TextWriterTraceListener(Console.Out));
             Debug.AutoFlush = true;
         }
 
