@@ -250,7 +250,7 @@ namespace WellaRex.ViewModel
             {
                 // Registers the checked extensions with this executable's path and with the Icons
                 // folder under the application base directory.
-                FileExtensionsHelper.SetDefaultApp(AppInfo.Current.ProgIdPrefix, Assembly.GetExecutingAssembly().Location,
+                FileExtensionsHelper.SetDefaultApp(AppInfo.Current.ProgIdPrefix, Environment.ProcessPath,
                     Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Icons"), setItems
                 );
                 //设置压缩扩展名

@@ -108,7 +108,7 @@ namespace WellaRex.ViewModel
         {
             // This is the shell open command: the quoted program path followed by a quoted "%1",
             // which Windows replaces with the path of the file being opened.
-            var OpenWithCommand = string.Format("\"{0}\" \"%1\"", Assembly.GetExecutingAssembly().Location);
+            var OpenWithCommand = string.Format("\"{0}\" \"%1\"", Environment.ProcessPath);
             foreach (var item in FileTypes)
             {
                 string progID = Program.ProgIdPrefix + item.Extension;
@@ -185,7 +185,7 @@ namespace WellaRex.ViewModel
             var extensions = value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
             if (extensions.Length <= 0)
                 return;
-            var openWithCommand = string.Format("\"{0}\" \"%1\"", Assembly.GetExecutingAssembly().Location);
+            var openWithCommand = string.Format("\"{0}\" \"%1\"", Environment.ProcessPath);
             bool refreshIcons = false;
             foreach (var extension in extensions)
             {
