@@ -26,6 +26,7 @@ using EasyPay;
 using EasyPay.Enums;
 using System.Collections.ObjectModel;
 using EasyPay.Utils;
+using HandyControl.Tools.Extension;
 using Microsoft.Win32;
 
 namespace WellaRex
@@ -410,7 +411,7 @@ namespace WellaRex
                             // dropped from the count before this check.
                             if (files?.Length <= 50)
                             {
-                                UserControl view;
+                                FrameworkElement view;
                                 if (EasyPay.UserAccountHelper.CurrentPlatform == DataServicesPlatform.Official)
                                 {
                                     view = new View.CompressImage();
@@ -434,7 +435,7 @@ namespace WellaRex
                             }
                             else
                             {
-                                PromptInfoWindow.Instance.ShowTipInfo(LanguageHelper.GetValue("Key177"), type: 2);
+                                PromptInfoWindow.Instance.ShowTipInfo(LanguageHelper.GetValue("Key177"), second: 2);
                             }
                         }
                     }
