@@ -13,6 +13,7 @@ using EasyPay.Utils;
 using WellaRex.Help;
 using WellaRex.SevenZipWarpper;
 using WellaRex.View;
+using WellaRex.ViewModels;
 using WellaRex.ViewModel;
 using System;
 using System.IO;
@@ -24,6 +25,7 @@ using System.Windows.Controls;
 
 namespace WellaRex.Utils
 {
+    using SevenZip = WellaRex.SevenZipWarpper.SevenZip;
     public class UnzipHelper
     {
         private static readonly string CompletionRate_EventName = "e_file_ucp";

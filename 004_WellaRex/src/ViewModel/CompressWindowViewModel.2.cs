@@ -19,6 +19,7 @@ using WellaRex.Help;
 using WellaRex.Models;
 using WellaRex.Utils;
 using WellaRex.View;
+using WellaRex.ViewModels;
 using GalaSoft.MvvmLight.Command;
 using WellaRex.Common;
 using WellaRex.Common.Helper;

@@ -22,12 +22,14 @@ using WellaRex.Common.Helper;
 using WellaRex.Common.Resource;
 using WellaRex.Common.Tool;
 using WellaRex.Enums;
+using WellaRex.Help;
 using WellaRex.SevenZipWarpper;
 using WellaRex.UpgradeVersion.Tips;
 using WellaRex.UpgradeVersion.Until;
 using WellaRex.UpgradeVersion.Utils;
 using WellaRex.Utils;
 using WellaRex.View;
+using WellaRex.ViewModels;
 using HandyControl.Controls;
 using HandyControl.Tools.Extension;
 using WellaRex.UpgradeVersion;
@@ -37,6 +39,7 @@ using System.Runtime.InteropServices;
 
 namespace WellaRex.ViewModel
 {
+    using SevenZip = WellaRex.SevenZipWarpper.SevenZip;
     /// <summary>
     /// FilePreviewViewModel
     /// </summary>
@@ -314,7 +317,7 @@ namespace WellaRex.ViewModel
 
                     // Only the entry named by item.Path is extracted, under its own relative path
                     // in the temp folder, which is the tempPath opened below.
-                    await SevenZip.TryDecompress(ArchiveFile, Path.GetTempPath(), paths: item.Path);
+                    await SevenZip.TryDecompress(ArchiveFile, Path.GetTempPath(), null, null, null, new[] { item.Path });
 
                     IsLoading = false;
                     try

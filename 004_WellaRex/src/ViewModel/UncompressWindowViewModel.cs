@@ -30,11 +30,13 @@ using WellaRex.Models;
 using WellaRex.SevenZipWarpper;
 using WellaRex.Utils;
 using WellaRex.View;
+using WellaRex.ViewModels;
 using WellaRex.Visitors;
 using WellaRex.Visitors.Model;
 
 namespace WellaRex.ViewModel
 {
+    using SevenZip = WellaRex.SevenZipWarpper.SevenZip;
     /// <summary>
     /// Implements HandyControl's IDialogResultable, so the hosting dialog reads Result and supplies
     /// CloseAction, which every closing path here invokes.
@@ -566,7 +568,7 @@ namespace WellaRex.ViewModel
                     LoadVisibility = Visibility.Visible;
                     // Only the chosen entry is extracted, keeping its relative path beneath the
                     // temp folder.
-                    await SevenZip.TryDecompress(ArchiveFile, tempPath, items: new[] { item.Path });
+                    await SevenZip.TryDecompress(ArchiveFile, tempPath, null, null, null, new[] { item.Path });
                     LoadVisibility = Visibility.Collapsed;
 
 

@@ -9,7 +9,7 @@ namespace WellaRex.ViewModels
     /// Backs the set-password dialog for compression and the enter-password dialog for extraction.
     /// Result is null on cancel, otherwise the entered password.
     /// </summary>
-    public class PasswordDialogViewModel : ViewModelBase, IDialogResultable<string>
+    public partial class PasswordDialogViewModel : UpgradeVersion.Until.WindowViewModelBase, IDialogResultable<string>
     {
         public string Result { get; set; }
         public Action CloseAction { get; set; }
