@@ -19,7 +19,12 @@ namespace WellaRex.ViewModel
 
         public NormalClosableViewModel()
         {
-            CloseCommand = new RelayCommand(() => CloseAction?.Invoke());
+            CloseCommand = new RelayCommand(Close);
+        }
+
+        protected virtual void Close()
+        {
+            CloseAction?.Invoke();
         }
     }
 }
