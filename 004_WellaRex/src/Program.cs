@@ -69,6 +69,7 @@ namespace WellaRex
             if (app == null)
             {
                 app = new App();
+                app.Resources.Add("Locator", new ViewModelLocator());
                 app.Startup += (sender, e) =>
                 {
                     AppInfo.Current.Init(appInfo =>
