@@ -16,7 +16,8 @@ namespace ZenveTor.Utils
             ReSend,
             FirstSend
         }
-        const string url = "https://warehouse.example";
+        // The report server; the appSettings value "ReportServer" of the program config, by default this machine.
+        static readonly string url = System.Configuration.ConfigurationManager.AppSettings["ReportServer"] ?? "http://localhost:5080";
         const string api = "api/log/receive";
         static PostClient instance;
         object lockObj = new object();
