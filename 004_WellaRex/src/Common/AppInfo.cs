@@ -1,8 +1,8 @@
 /*
  * What the program knows about itself: name, icon, version, package, the store it was published
- * through and the user's chosen interface language. The publish platform, the first-version flag
- * and the price group come from the program's config file (appSettings); the language choice is
- * kept with the other user settings.
+ * through and the user's chosen interface language. The publish platform and the price group come
+ * from the program's config file (appSettings); the language choice is kept with the other user
+ * settings.
  */
 using System;
 using System.Configuration;
@@ -43,7 +43,10 @@ namespace WellaRex.Common
         public PublishPlatform Platform =>
             Enum.TryParse(ConfigurationManager.AppSettings["PublishPlatform"], out PublishPlatform platform) ? platform : PublishPlatform.None;
 
-        public bool IsFirstVersion => bool.TryParse(ConfigurationManager.AppSettings["IsFirstVersion"], out bool first) && first;
+        /// <summary>
+        /// The first, all-free edition shows no format as VIP-only; this build is not it.
+        /// </summary>
+        public bool IsFirstVersion => false;
 
         public string PriceGroupName => ConfigurationManager.AppSettings["PriceGroupName"] ?? PackageName;
 
