@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Threading.Tasks;
+using Xunit;
+using ZenveTor.Utils;
+
+namespace WellaRex.Tests
+{
+    public class ReportPostingTests
+    {
+        [Fact]
+        public async Task ReportIsPostedToTheReportServerOnThisMachine()
+        {
+            using var server = new HttpListener();
+            server.Prefixes.Add("http://localhost:5080/");
+            server.Start();
+            var marker = Guid.NewGuid().ToString();
+
+            PostClient.Instance.Post("{\"event\":\"" + marker + "\"}");
+
+            var deadline = Task.Delay(15000);
+            while (true)
+            {
+                var received = server.GetContextAsync();
+                Assert.Same(received, await Task.WhenAny(received, deadline));
+                var context = received.Result;
+                var body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                context.Response.Close();
+                if (body.Contains(marker))
+                {
+                    Assert.Equal("/api/log/receive", context.Request.Url.AbsolutePath);
+                    return;
+                }
+            }
+        }
+    }
+}
