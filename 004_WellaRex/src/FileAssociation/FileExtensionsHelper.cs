@@ -22,7 +22,7 @@ namespace WellaRex.FileAssociation
         /// </summary>
         public static void SetDefaultApp(string progIdPrefix, string exePath, string iconFolder, string[] extensions)
         {
-            string command = string.Format("\"{0}\" \"%1\"", exePath);
+            string command = FileAssociationHelpr.OpenCommand(exePath);
             foreach (string extension in extensions)
             {
                 FileAssociationHelpr.SetAssociation(extension, progIdPrefix + extension, null, command, GetIconPath(iconFolder, extension));

@@ -36,10 +36,34 @@ namespace WellaRex.Utils
         /// <param name="iconPath">图标路径，null 时不写</param>
         public static void SetAssociation(string extension, string progId, string description, string openWithCommand, string iconPath)
         {
-            if (openWithCommand == null)
+            WriteProgId(progId, description, openWithCommand ?? OpenCommand(Environment.ProcessPath), iconPath);
+            using (RegistryKey extKey = Registry.CurrentUser.CreateSubKey(ClassesPath + extension))
             {
-                openWithCommand = string.Format("\"{0}\" \"%1\"", Environment.ProcessPath);
+                extKey.SetValue(null, progId);
             }
+            AddOpenWith(ClassesPath + extension, progId);
+            AddOpenWith(FileExtsPath + extension, progId);
+            // A choice the user made in Explorer overrides the Classes entry; dropping it lets the
+            // association above take effect. Windows may refuse, and then the user's choice stays.
+            try
+            {
+                Registry.CurrentUser.DeleteSubKey(FileExtsPath + extension + "\\UserChoice", false);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>
+        /// The open command that starts exePath with the file as its argument.
+        /// </summary>
+        internal static string OpenCommand(string exePath) => string.Format("\"{0}\" \"%1\"", exePath);
+
+        /// <summary>
+        /// Writes the ProgID key: its description and icon when given, and its open command.
+        /// </summary>
+        internal static void WriteProgId(string progId, string description, string openWithCommand, string iconPath)
+        {
             using (RegistryKey progKey = Registry.CurrentUser.CreateSubKey(ClassesPath + progId))
             {
                 if (description != null)
@@ -58,29 +82,16 @@ namespace WellaRex.Utils
                     commandKey.SetValue(null, openWithCommand);
                 }
             }
-            using (RegistryKey extKey = Registry.CurrentUser.CreateSubKey(ClassesPath + extension))
+        }
+
+        /// <summary>
+        /// Lists the ProgID under the OpenWithProgids sub key of keyPath.
+        /// </summary>
+        internal static void AddOpenWith(string keyPath, string progId)
+        {
+            using (RegistryKey openWith = Registry.CurrentUser.CreateSubKey(keyPath + "\\OpenWithProgids"))
             {
-                extKey.SetValue(null, progId);
-                using (RegistryKey openWith = extKey.CreateSubKey("OpenWithProgids"))
-                {
-                    openWith.SetValue(progId, new byte[0], RegistryValueKind.None);
-                }
-            }
-            using (RegistryKey fileExtsKey = Registry.CurrentUser.CreateSubKey(FileExtsPath + extension))
-            {
-                using (RegistryKey openWith = fileExtsKey.CreateSubKey("OpenWithProgids"))
-                {
-                    openWith.SetValue(progId, new byte[0], RegistryValueKind.None);
-                }
-            }
-            // A choice the user made in Explorer overrides the Classes entry; dropping it lets the
-            // association above take effect. Windows may refuse, and then the user's choice stays.
-            try
-            {
-                Registry.CurrentUser.DeleteSubKey(FileExtsPath + extension + "\\UserChoice", false);
-            }
-            catch (Exception)
-            {
+                openWith.SetValue(progId, new byte[0], RegistryValueKind.None);
             }
         }
 

@@ -38,25 +38,12 @@ namespace WellaRex.FileAssociation.Microsoft.RegHelper
         /// </summary>
         public static void SetRecommendAppForExts(IEnumerable<string> extensions)
         {
-            string command = string.Format("\"{0}\" \"%1\"", Environment.ProcessPath);
+            string command = FileAssociationHelpr.OpenCommand(Environment.ProcessPath);
             string iconFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Icons");
             foreach (string extension in extensions)
             {
-                using (RegistryKey progKey = Registry.CurrentUser.CreateSubKey(ClassesPath + ProgId(extension)))
-                {
-                    using (RegistryKey iconKey = progKey.CreateSubKey("DefaultIcon"))
-                    {
-                        iconKey.SetValue(null, FileExtensionsHelper.GetIconPath(iconFolder, extension));
-                    }
-                    using (RegistryKey commandKey = progKey.CreateSubKey("shell\\open\\command"))
-                    {
-                        commandKey.SetValue(null, command);
-                    }
-                }
-                using (RegistryKey openWith = Registry.CurrentUser.CreateSubKey(ClassesPath + extension + "\\OpenWithProgids"))
-                {
-                    openWith.SetValue(ProgId(extension), new byte[0], RegistryValueKind.None);
-                }
+                FileAssociationHelpr.WriteProgId(ProgId(extension), null, command, FileExtensionsHelper.GetIconPath(iconFolder, extension));
+                FileAssociationHelpr.AddOpenWith(ClassesPath + extension, ProgId(extension));
             }
             FileAssociationHelpr.FlushIcons();
         }
