@@ -8,19 +8,16 @@ namespace EasyPay
 {
     public class NationUserAccount : BaseUserAccount
     {
-        private PrivilegeItem uninstallDynamicItem;
-
         public Task LYDefaultUserLoginAsync(bool showLoading, bool silent)
         {
             return UserLoginAsync();
         }
 
         /// <summary>
-        /// Keeps the offer the uninstall dialog shows.
+        /// Notes the offer the uninstall dialog shows; the uninstall service is not here.
         /// </summary>
         public void SetUninstallDynamic(PrivilegeItem item)
         {
-            uninstallDynamicItem = item;
             Trace.WriteLine($"[EasyPay] uninstall offer: {item?.Key ?? "none"}");
         }
     }

@@ -1,7 +1,7 @@
 // Stand-in for EasyPay's UserAccountHelper (part of the account layer that is not in this
 // repository): the shared account and the channel settings the view models read. Initialize keeps
 // the channel and first launch time; the remote config and the 360 account SDK are outside code,
-// so no config is loaded and the SDK calls only record their state.
+// so no config is loaded and the SDK calls only log.
 using System;
 using System.Diagnostics;
 using EasyPay.Db;
@@ -11,8 +11,6 @@ namespace EasyPay
 {
     public static class UserAccountHelper
     {
-        private static bool is360SdkInitialized;
-
         public static BaseUserAccount DefaultAccount { get; } = new NationUserAccount();
 
         public static DataServicesPlatform CurrentPlatform { get; set; } = DataServicesPlatform.Official;
@@ -67,13 +65,11 @@ namespace EasyPay
 
         public static void Init360SDK(DataServicesPlatform platform)
         {
-            is360SdkInitialized = true;
             Trace.WriteLine($"[EasyPay] 360 account SDK not available (channel {platform})");
         }
 
         public static void Uninit360SDK()
         {
-            is360SdkInitialized = false;
         }
     }
 }
