@@ -7,6 +7,7 @@ using ZenveTor.Utils;
 
 namespace WellaRex.Tests
 {
+    [Collection("ZenveTor report store")]
     public class ReportPostingTests
     {
         [Fact]

@@ -5,6 +5,7 @@ using ZenveTor.Utils;
 
 namespace WellaRex.Tests
 {
+    [Collection("ZenveTor report store")]
     public class ZenveTorTests
     {
         [Fact]
