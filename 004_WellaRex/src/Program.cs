@@ -72,6 +72,7 @@ namespace WellaRex
                 app.Resources.Add("Locator", new ViewModelLocator());
                 app.Startup += (sender, e) =>
                 {
+                    LanguageHelper.LoadLanguage();
                     AppInfo.Current.Init(appInfo =>
                     {
                         appInfo.AppIconPath = "pack://application:,,,/WellaRex;component/zipcpt.ico";

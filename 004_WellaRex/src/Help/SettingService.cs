@@ -166,18 +166,22 @@ namespace WellaRex.Help
                     dictionaryList.Add(dictionary);
                 }
                 string requestedCulture = $@"Resources/Globalization/{this._language}.xaml";
-                ResourceDictionary resourceDictionary = dictionaryList.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
+                ResourceDictionary resourceDictionary = dictionaryList.FirstOrDefault(d => d.Source?.OriginalString == requestedCulture);
                 if (resourceDictionary == null)
                 {
                     requestedCulture = @"Resources/Globalization/en-US.xaml";
-                    resourceDictionary = dictionaryList.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
+                    resourceDictionary = dictionaryList.FirstOrDefault(d => d.Source?.OriginalString == requestedCulture);
                 }
 
                 // Removing and then re-adding puts the dictionary last; WPF searches merged
                 // dictionaries from last to first, so its keys override those of the other
-                // language files.
-                Application.Current.Resources.MergedDictionaries.Remove(resourceDictionary);
-                Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);
+                // language files. The dictionary LanguageHelper.LoadLanguage merges has no Source,
+                // so with no file of that name merged the loaded strings stay as they are.
+                if (resourceDictionary != null)
+                {
+                    Application.Current.Resources.MergedDictionaries.Remove(resourceDictionary);
+                    Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);
+                }
 
                 // Handlers receive the value as passed in, not the en-US replacement chosen above.
                 LanguageChangedHandler?.Invoke(value);
