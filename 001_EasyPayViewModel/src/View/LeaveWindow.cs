@@ -1,4 +1,4 @@
-// Stand-in for EasyPay's retention dialog view (its XAML is not in this repository): shows the
+// Plain view of the retention dialog (its XAML is not in this repository): shows the
 // offer price and the stay / leave buttons of a LeaveViewModel.
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,4 @@
-// Stand-in for EasyPay's QR payment view (its XAML is not in this repository): shows the QR image
+// Plain view of the QR payment dialog (its XAML is not in this repository): shows the QR image
 // of a QRCodeViewModel with the WeChat / Alipay / close buttons, and runs its LoadedCommand.
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,5 @@
-// EasyPay.Utils.UserConfigureHelper (EasyPay's own helper, not in this repository), written from
-// its callers: named user settings kept as values of the current user's registry key
+// Stand-in for EasyPay.Utils.UserConfigureHelper (EasyPay's own helper, not in this repository),
+// written from its callers: named user settings kept as values of the current user's registry key
 // HKEY_CURRENT_USER\Software\<program name>. Values are written as text; a value that is missing or
 // cannot be read gives null.
 using System;

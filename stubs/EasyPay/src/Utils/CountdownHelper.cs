@@ -1,6 +1,7 @@
-// EasyPay.Utils.CountdownHelper (part of EasyPay's account layer, not in this repository), written
-// from its callers: while a sales activity runs (UserAccountHelper.CurrentActivityType), a UI timer
-// reports the activity and the time left to CountdownTask. A VIP user or no activity stops it.
+// Stand-in for EasyPay.Utils.CountdownHelper (part of EasyPay's account layer, not in this
+// repository), written from its callers: while a sales activity runs
+// (UserAccountHelper.CurrentActivityType), a UI timer reports the activity and the time left to
+// CountdownTask. A VIP user or no activity stops it.
 using System;
 using System.Windows.Threading;
 using EasyPay.Enums;

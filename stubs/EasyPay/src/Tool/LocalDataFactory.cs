@@ -1,6 +1,6 @@
-// EasyPay.Tool.LocalDataFactory (EasyPay's own helper, not in this repository), written from its
-// callers: a small store of named text values kept on this machine for the current user, in
-// %LOCALAPPDATA%\<program name>\localdata.json. GetValue gives null for a name never set.
+// Stand-in for EasyPay.Tool.LocalDataFactory (EasyPay's own helper, not in this repository),
+// written from its callers: a small store of named text values kept on this machine for the current
+// user, in %LOCALAPPDATA%\<program name>\localdata.json. GetValue gives null for a name never set.
 using System;
 using System.Collections.Generic;
 using System.IO;

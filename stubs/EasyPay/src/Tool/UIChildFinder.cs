@@ -1,5 +1,6 @@
-// EasyPay.Tool.UIChildFinder (EasyPay's own helper, not in this repository), written from its
-// callers: finds the first element of a type below a WPF element in the visual tree, or null.
+// Stand-in for EasyPay.Tool.UIChildFinder (EasyPay's own helper, not in this repository), written
+// from its callers: finds the first element of a type below a WPF element in the visual tree, or
+// null.
 using System.Windows;
 using System.Windows.Media;
 
