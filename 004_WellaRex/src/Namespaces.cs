@@ -26,4 +26,5 @@ namespace WellaRex.Visitors.Model { }
 namespace WellaRex.ZipTools { }
 namespace WellaRex.Help.Extension { }
 namespace EasyPay.Help { }
+namespace EasyPay.WebView { }
 namespace EventBuiredReport.Model { }

@@ -1,12 +1,12 @@
 // Stand-in for the EasyPay user account (the account, store and pay services are outside code,
 // not served here). Sign-in always refuses, the price list cannot be loaded and every purchase
-// answers unpaid, so the user stays a guest without VIP.
+// answers unpaid, so the user stays a guest without VIP. ShowPurchaseView and UseNewDiscountCoupon
+// open 001's purchase window, so they are in 001_EasyPayViewModel/src/PurchaseView.cs.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
-using EasyPay.WebView;
 
 namespace EasyPay
 {
@@ -79,23 +79,6 @@ namespace EasyPay
         {
             await GetAllPrivilegeItem(new[] { id });
             return Privileges.FirstOrDefault(p => p.Key == id);
-        }
-
-        /// <summary>
-        /// Opens the purchase window; source names the place it was opened from.
-        /// </summary>
-        public void ShowPurchaseView(bool fromActivity = false, string source = null)
-        {
-            Trace.WriteLine($"[EasyPay] purchase view from {source ?? "unknown"} (activity: {fromActivity})");
-            new PurchaseWebView(this).Show();
-        }
-
-        /// <summary>
-        /// The new-user coupon is used at purchase, so this opens the purchase window.
-        /// </summary>
-        public void UseNewDiscountCoupon()
-        {
-            ShowPurchaseView(true, "new_discount_coupon");
         }
 
         /// <summary>
