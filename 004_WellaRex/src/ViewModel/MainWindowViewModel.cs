@@ -143,6 +143,14 @@ namespace WellaRex.ViewModel
             PptCompressCommand = new RelayCommand<string[]>(OnPptCompressCommand);
             UseNewStudentCouponCommand = new RelayCommand(UseNewStudentCoupon);
             UseNewDiscountCouponCommand = new RelayCommand(UseNewDiscountCoupon);
+            // Hooked here rather than in OnLoaded, whose earlier steps can end it before this.
+            Torlavex.AppBase.AppManager.Current.Payment.GoodsWindowClosed += new EventHandler<Torlavex.AppBase.GoodsWindowClosedEventArgs>(this.Payment_GoodsWindowClosed1);
+        }
+
+        private void Payment_GoodsWindowClosed1(object sender, Torlavex.AppBase.GoodsWindowClosedEventArgs e)
+        {
+            // Closing the goods window is handled entirely by GoodsTransHelp.
+            UpgradeVersion.Models.GoodsTransHelp.PrimaryVipWindowCloseAction(e);
         }
 
         /// <summary>
