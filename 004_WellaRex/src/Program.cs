@@ -184,10 +184,21 @@ namespace WellaRex
                 SemInstallerNameFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "WonderfulZipInstaller", "DownExeName.txt")
             };
             AppManager.Current.SetAppConfig(appConfig);
-            EmailAccountEx.RegisterEmailAccount(AppManager.Current.Account, null);
-            EmailAccountEx.UseEmailAccount(AppManager.Current.Account);
-            BrowserCompositePayEx.RegisterBrowserCompositePay(AppManager.Current.Payment, "stripe");
-            AppManager.Current.Payment.RegisterGoodsWindow<WebPayNewVIPControl, WebPayNewVIPViewModel>();
+            // The store build signs in and pays through the store and opens the store's VIP window.
+            if (AppInfo.Current.Platform == Torlavex.Models.App.PublishPlatform.Mic)
+            {
+                AppManager.Current.Account.RegisterMicrosoftAccount();
+                AppManager.Current.Account.UseMicrosoftAccount();
+                AppManager.Current.Payment.RegisterMicrosoftPay();
+                AppManager.Current.Payment.RegisterGoodsWindow<View.Microsoft.MicNewVIPControl, MicNewVIPViewModel>();
+            }
+            else
+            {
+                EmailAccountEx.RegisterEmailAccount(AppManager.Current.Account, null);
+                EmailAccountEx.UseEmailAccount(AppManager.Current.Account);
+                BrowserCompositePayEx.RegisterBrowserCompositePay(AppManager.Current.Payment, "stripe");
+                AppManager.Current.Payment.RegisterGoodsWindow<WebPayNewVIPControl, WebPayNewVIPViewModel>();
+            }
             AppManager.Current.Account.RegisterUserWindow(typeof(UserInfo));
         }
     }
