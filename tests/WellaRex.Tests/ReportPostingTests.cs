@@ -3,7 +3,7 @@ using System.IO;
 using System.Net;
 using System.Threading.Tasks;
 using Xunit;
-using ZenveTor.Utils;
+using ZenveTor;
 
 namespace WellaRex.Tests
 {
@@ -11,14 +11,15 @@ namespace WellaRex.Tests
     public class ReportPostingTests
     {
         [Fact]
-        public async Task ReportIsPostedToTheReportServerOnThisMachine()
+        public async Task LaunchReportIsPostedToTheReportServerOnThisMachine()
         {
             using var server = new HttpListener();
             server.Prefixes.Add("http://localhost:5080/");
             server.Start();
             var marker = Guid.NewGuid().ToString();
 
-            PostClient.Instance.Post("{\"event\":\"" + marker + "\"}");
+            // The first launch report reads this machine's details, where WMI is missing.
+            ZenveTorManager.ReportAppLaunch(marker, "1.0.0", ZenveTorManager.DataServicesPlatform.Official, 0, 0, "true", false, "");
 
             var deadline = Task.Delay(15000);
             while (true)

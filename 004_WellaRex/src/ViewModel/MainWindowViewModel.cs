@@ -638,10 +638,10 @@ namespace WellaRex.ViewModel
         }
 
         /// <summary>
-        /// Converts the first and latest open times to Unix milliseconds and initialises the
-        /// analytics manager with them. firstOpenTime comes from the parsed firstLaunchTime, or
-        /// from the base directory's creation time if parsing fails; latestOpenTime is the base
-        /// directory's last write time.
+        /// Converts the first and latest open times to Unix milliseconds, initialises the
+        /// analytics manager with them and reports the launch to the event-report server.
+        /// firstOpenTime comes from the parsed firstLaunchTime, or from the base directory's
+        /// creation time if parsing fails; latestOpenTime is the base directory's last write time.
         /// </summary>
         private void ZenveTorInitialize(string firstLaunchTime, string gaId, bool isRegist = false)
         {
@@ -682,6 +682,13 @@ namespace WellaRex.ViewModel
                     eventData.Add(new KeyValuePair<string, object>("active_time", firstOpenTime));
                     AnalysisManager.ReportCustomEvent("np_callback_event", eventData);
                 }
+
+                // The launch report initialises the event reporter, which every later event
+                // report needs; a first launch on today's date counts as a new user.
+                var reportPlatform = (ZenveTor.ZenveTorManager.DataServicesPlatform)Enum.Parse(typeof(ZenveTor.ZenveTorManager.DataServicesPlatform), UserAccountHelper.CurrentPlatform.ToString());
+                ZenveTor.ZenveTorManager.ReportAppLaunch(SettingService.Instance.PACKAGE_NAME, Assembly.GetExecutingAssembly().GetName().Version.ToString(3), reportPlatform,
+                    firstOpenTime, latestOpenTime, time.Date == DateTime.Today ? "true" : "false", IsVip,
+                    Md5Helper.GetMD5WithString(SettingService.Instance.PACKAGE_NAME));
             }
             catch (Exception)
             {

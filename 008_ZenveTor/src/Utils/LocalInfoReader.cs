@@ -101,7 +101,8 @@ namespace ZenveTor.Utils
         private T ReadByWMI<T>(string wmiScope, string wmiObjName, string wmiObjProperty, string condition = null)
         {
             // Arguments are concatenated into WQL as given. Returns the first non-null value. WMI
-            // and cast failures give default(T), and other exceptions propagate.
+            // failures, a system without WMI included, and cast failures give default(T), and
+            // other exceptions propagate.
             string wmiQuery;
             if (string.IsNullOrWhiteSpace(condition))
             {
@@ -143,6 +144,9 @@ namespace ZenveTor.Utils
             catch (InvalidCastException)
             {
                 System.Console.WriteLine(@"转换值失败");
+            }
+            catch (PlatformNotSupportedException)
+            {
             }
             return default(T);
         }
