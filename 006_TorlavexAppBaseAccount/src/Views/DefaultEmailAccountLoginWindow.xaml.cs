@@ -1,7 +1,7 @@
 /*
  * Code-behind for the default email login window: each time the window becomes active, keyboard
  * focus moves to the email box, including when it is reactivated after the reset-password dialog
- * closes.
+ * closes. The typed password is handed to the view model as it changes.
  */
 using System;
 using System.Windows;
@@ -23,6 +23,15 @@ namespace Torlavex.AppBase.Account.Views
         private void EmailLoginWindow_Activated(object sender, EventArgs e)
         {
             this.emailTextBox.Focus();
+        }
+
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            // A password box's text can't be bound, so it is handed to the view model here.
+            if (this.DataContext is ViewModels.DefaultEmailAccountLoginWindowViewModel vm)
+            {
+                vm.Password = ((PasswordBox)sender).Password;
+            }
         }
     }
 }
