@@ -171,11 +171,12 @@ namespace Torlavex.AppBase
 
         public void OnOrderStatusChanged(OrderStatusArgs args) => OrderStatusChangedEvent?.Invoke(this, args);
 
-        /// <summary>The billing server is not here, so the order is reported unpaid.</summary>
-        public Task AddOrderToQueryOrderStatusStack(OrderInfo orderInfo)
+        /// <summary>The billing server is not here, so the order is reported unpaid; like a
+        /// server's answer, the status arrives after this call has returned.</summary>
+        public async Task AddOrderToQueryOrderStatusStack(OrderInfo orderInfo)
         {
+            await Task.Yield();
             OnOrderStatusChanged(new OrderStatusArgs { State = PayState.Unpaid, OrderInfo = orderInfo });
-            return Task.CompletedTask;
         }
     }
 
