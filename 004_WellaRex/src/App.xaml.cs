@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -109,6 +110,9 @@ namespace WellaRex
 
         protected override void OnStartup(StartupEventArgs e)
         {
+            // The interface language last chosen in the settings (by default the system's) holds
+            // from before the Startup handlers look up the first string.
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo(Common.AppInfo.Current.UICulture_Name);
             base.OnStartup(e);
             try
             {
@@ -146,7 +150,7 @@ namespace WellaRex
                         }
 
                     }
-                    var currentCulture = Thread.CurrentThread.CurrentCulture;
+                    var currentCulture = Thread.CurrentThread.CurrentUICulture;
                     SettingService.Instance.Language = currentCulture.Name;
                     AppDomain.CurrentDomain.SetData("ChannelName", (int)platform);
                 }
