@@ -55,7 +55,8 @@ namespace WellaRex
             {
                 SingleInstanceWrapper si = new SingleInstanceWrapper();
                 si.Startup += (sender, e) => RunCommand(e.CommandLine.ToArray());//第1次启动
-                si.StartupNextInstance += (sender, e) => RunCommand(e.CommandLine.ToArray());//第2次及之后在启动会执行
+                // Raised off the UI thread, so the launch is handed to the application's dispatcher.
+                si.StartupNextInstance += (sender, e) => app.Dispatcher.BeginInvoke(new Action(() => RunCommand(e.CommandLine.ToArray())));//第2次及之后在启动会执行
                 si.Run(args);
             }
             catch (CantStartSingleInstanceException)
