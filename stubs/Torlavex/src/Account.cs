@@ -2,7 +2,7 @@
  * Stand-in for the maker's shared base library (Torlavex), outside code that is not served here.
  * Account manager: keeps the registered accounts, the current one and the signed-in user. The
  * user is cached in memory only; a login goes through the current account, whose server side is
- * not here and refuses.
+ * not here and refuses. While nobody is signed in, the user is a signed-out user without VIP.
  */
 using System;
 using System.Collections.Generic;
@@ -48,7 +48,7 @@ namespace Torlavex.AppBase.Account
         private readonly Dictionary<string, IAccount> _accounts = new Dictionary<string, IAccount>();
         private IAccount _current;
         private Type _userWindowType;
-        private User _user;
+        private User _user = new User();
         private LoginState _loginState;
 
         public User User
@@ -94,7 +94,7 @@ namespace Torlavex.AppBase.Account
             catch (LoginException)
             {
             }
-            User = user;
+            User = user ?? new User();
             LoginState = user == null ? LoginState.LoggedOut : LoginState.LoggedIn;
             return user != null;
         }
@@ -102,13 +102,13 @@ namespace Torlavex.AppBase.Account
         public async Task LogoutAsync()
         {
             if (_current != null) await _current.LogoutAsync();
-            User = null;
+            User = new User();
             LoginState = LoginState.LoggedOut;
         }
 
         public async Task UpdateUserAsync()
         {
-            if (_current == null || User == null) return;
+            if (_current == null || !IsLogin) return;
             User = await _current.UpdateUserAsync(User);
         }
 
