@@ -1,4 +1,5 @@
 using System.IO;
+using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using WellaRex.DocumentCompress;
@@ -8,12 +9,26 @@ namespace WellaRex.Tests
 {
     public class DocumentCompressTests
     {
-        private static string MakePdf(string dir, int pages)
+        /// <summary>A PDF whose streams are stored uncompressed, as some producers write them.</summary>
+        private static string MakePdf(string dir, int pages, string openPassword = null)
         {
             var path = Path.Combine(dir, "in.pdf");
             using (var pdf = new PdfDocument())
             {
-                for (int i = 0; i < pages; i++) pdf.AddPage();
+                pdf.Options.NoCompression = true;
+                pdf.Options.CompressContentStreams = false;
+                for (int i = 0; i < pages; i++)
+                {
+                    using (var gfx = XGraphics.FromPdfPage(pdf.AddPage()))
+                    {
+                        for (int k = 0; k < 200; k++) gfx.DrawLine(XPens.Black, k, k, 500 - k, 2 * k);
+                    }
+                }
+                if (openPassword != null)
+                {
+                    pdf.SecuritySettings.UserPassword = openPassword;
+                    pdf.SecuritySettings.OwnerPassword = "owner";
+                }
                 pdf.Save(path);
             }
             return path;
@@ -24,13 +39,32 @@ namespace WellaRex.Tests
         {
             var dir = Directory.CreateTempSubdirectory().FullName;
             var dst = Path.Combine(dir, "out.pdf");
-            using (var document = new Aspose.Pdf.Document(MakePdf(dir, 3), null))
+            var src = MakePdf(dir, 3);
+            using (var document = new Aspose.Pdf.Document(src, null))
             {
                 Assert.True(PdfCompress.XConvert(document, dst, 30));
             }
             using (var result = PdfReader.Open(dst, PdfDocumentOpenMode.Import))
             {
                 Assert.Equal(3, result.PageCount);
+            }
+            Assert.True(new FileInfo(dst).Length < new FileInfo(src).Length * 2 / 3);
+        }
+
+        [Fact]
+        public void PdfLockedWithAnOpenPasswordIsCompressedWithItAndRefusedWithAnother()
+        {
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            var dst = Path.Combine(dir, "out.pdf");
+            var src = MakePdf(dir, 2, "open");
+            Assert.Throws<Aspose.Pdf.InvalidPasswordException>(() => new Aspose.Pdf.Document(src, "wrong"));
+            using (var document = new Aspose.Pdf.Document(src, "open"))
+            {
+                Assert.True(PdfCompress.XConvert(document, dst, 30));
+            }
+            using (var result = PdfReader.Open(dst, "open", PdfDocumentOpenMode.Import))
+            {
+                Assert.Equal(2, result.PageCount);
             }
         }
 

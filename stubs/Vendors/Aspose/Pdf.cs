@@ -1,5 +1,5 @@
 // Stand-in for Aspose.Pdf (licence-bound outside library, not served here): opening, optimising
-// and saving are handed on to PDFsharp, which rewrites the file with compressed content streams.
+// and saving are handed on to PDFsharp, which rewrites the file with its streams compressed.
 using System;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
@@ -17,13 +17,33 @@ namespace Aspose.Pdf
     {
         PdfDocument document;
 
-        /// <summary>Throws InvalidPasswordException when the file is protected and the password does not open it.</summary>
+        /// <summary>
+        /// Throws InvalidPasswordException when the file is protected and the password does not open it.
+        /// PDFsharp modifies a locked file only with its owner password; opened with its open password,
+        /// the pages are taken into a new document locked with that password.
+        /// </summary>
         public Document(string filename, string password)
+        {
+            document = Open(filename, password, PdfDocumentOpenMode.Modify);
+            if (document == null)
+            {
+                var source = Open(filename, password, PdfDocumentOpenMode.Import)
+                    ?? throw new InvalidPasswordException("The password is incorrect.");
+                document = new PdfDocument();
+                foreach (var page in source.Pages)
+                {
+                    document.AddPage(page);
+                }
+                document.SecuritySettings.UserPassword = password;
+            }
+        }
+
+        static PdfDocument Open(string filename, string password, PdfDocumentOpenMode mode)
         {
             bool refused = false;
             try
             {
-                document = PdfReader.Open(filename, password, PdfDocumentOpenMode.Modify, args =>
+                return PdfReader.Open(filename, password, mode, args =>
                 {
                     refused = true;
                     args.Abort = true;
@@ -31,19 +51,20 @@ namespace Aspose.Pdf
             }
             catch (Exception) when (refused)
             {
-                document = null;
-            }
-            if (refused || document == null)
-            {
-                throw new InvalidPasswordException("The password is incorrect.");
+                return null;
             }
         }
 
+        /// <summary>Streams stored without a filter are flate-compressed; filtered ones stay as they are.</summary>
         public void OptimizeResources(Optimization.OptimizationOptions options)
         {
             document.Options.NoCompression = false;
             document.Options.CompressContentStreams = true;
             document.Options.FlateEncodeMode = PdfFlateEncodeMode.BestCompression;
+            foreach (var item in document.Internals.GetAllObjects())
+            {
+                (item as PdfDictionary)?.Stream?.Zip();
+            }
         }
 
         public void Save(string outputFileName)
