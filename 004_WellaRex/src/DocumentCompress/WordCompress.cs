@@ -1,10 +1,14 @@
 /*
- * Shrinks an already loaded Word document with Aspose.Words by saving it again to dstFileName,
- * which writes the package with Aspose's own compression. Any exception gives false. dpi and
- * quality take the same values as for slides; the Aspose.Words API used here has no image
- * settings, so they are not applied.
+ * Shrinks an already loaded Word document with Aspose.Words: each picture is recompressed by the
+ * quality percentage as SlideCompress does for slides, pictures it declines stay as they are, and
+ * the document is saved to dstFileName. Any exception gives false. dpi takes the same value as for
+ * slides and, as there, the resolution follows from the quality.
  */
 using System;
+using System.Drawing;
+using System.IO;
+using Aspose.Words;
+using Aspose.Words.Drawing;
 
 namespace WellaRex.DocumentCompress
 {
@@ -14,6 +18,16 @@ namespace WellaRex.DocumentCompress
         {
             try
             {
+                foreach (Shape shape in document.GetChildNodes(NodeType.Shape, true))
+                {
+                    if (!shape.HasImage) continue;
+                    MemoryStream tempStream = new MemoryStream();
+                    if (SlideCompress.GetPicThumbnail(Image.FromStream(new MemoryStream(shape.ImageData.ImageBytes)), tempStream, quality))
+                    {
+                        tempStream.Position = 0;
+                        shape.ImageData.SetImage(tempStream);
+                    }
+                }
                 document.Save(dstFileName);
                 return true;
             }

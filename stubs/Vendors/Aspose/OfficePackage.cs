@@ -1,6 +1,6 @@
 // Part of the stand-in for Aspose.Words / Aspose.Slides (licence-bound outside libraries, not
-// served here): holds an Office file's bytes, lists the media of an OOXML package and writes the
-// package again with the strongest zip compression.
+// served here): holds an Office file's bytes, lists the pictures of an OOXML package and writes the
+// package again, pictures replaced, with the strongest zip compression.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,12 +37,15 @@ namespace Aspose
             }
         }
 
-        public List<string> MediaEntries(string prefix)
+        /// <summary>The pictures stored under prefix (such as ppt/media/) in a format System.Drawing reads.</summary>
+        public List<string> ImageEntries(string prefix)
         {
             if (!IsZip) return new List<string>();
+            string[] kinds = { ".png", ".jpg", ".jpeg", ".bmp", ".gif", ".tif", ".tiff" };
             using (var zip = new ZipArchive(new MemoryStream(Bytes), ZipArchiveMode.Read))
             {
-                return zip.Entries.Where(e => e.FullName.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && e.Length > 0)
+                return zip.Entries.Where(e => e.FullName.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && e.Length > 0
+                    && kinds.Contains(Path.GetExtension(e.FullName).ToLowerInvariant()))
                     .Select(e => e.FullName).ToList();
             }
         }

@@ -59,10 +59,7 @@ namespace Aspose.Slides
 
         public ImageCollection(Aspose.OfficePackage package)
         {
-            string[] kinds = { ".png", ".jpg", ".jpeg", ".bmp", ".gif", ".tif", ".tiff" };
-            images = package.MediaEntries("ppt/media/")
-                .Where(e => kinds.Contains(Path.GetExtension(e).ToLowerInvariant()))
-                .Select(e => (IPPImage)new PPImage(package, e)).ToArray();
+            images = package.ImageEntries("ppt/media/").Select(e => (IPPImage)new PPImage(package, e)).ToArray();
         }
 
         public int Count => images.Length;
