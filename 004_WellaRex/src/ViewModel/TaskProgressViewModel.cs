@@ -231,7 +231,7 @@ namespace WellaRex.ViewModel
                 {
                     // Wrong-password lines do not fail the run here. Any other error line marks
                     // failure, closes the window, and shows the message on the UI thread.
-                    if (!error.StartsWith("ERROR: Wrong password : "))
+                    if (!error.StartsWith(SpecialWord.WRONG_PASSWORD_WITH_ITEM) && !error.StartsWith(SpecialWord.WRONG_PASSWORD_ENCRYPTED_WITH_ITEM))
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
