@@ -10,7 +10,7 @@ namespace WellaRex.Tests
 {
     using SevenZip = WellaRex.SevenZipWarpper.SevenZip;
 
-    // Runs the program's 7-Zip engine against the 7-Zip program on the PATH, placed where the
+    // Runs the program's 7-Zip engine against the 7-Zip program on the PATH, called from where the
     // engine looks for 7z.exe.
     public class ArchiveTests
     {
@@ -20,7 +20,10 @@ namespace WellaRex.Tests
                 return;
             var found = Environment.GetEnvironmentVariable("PATH").Split(Path.PathSeparator)
                 .SelectMany(dir => new[] { "7zz", "7z" }.Select(name => Path.Combine(dir, name))).First(File.Exists);
-            File.CreateSymbolicLink(SevenZip.ExecutablePath, found);
+            // A listing exits without reading the password the engine writes after the start;
+            // holding the input open a moment keeps that write off a closed pipe.
+            File.WriteAllText(SevenZip.ExecutablePath, $"#!/bin/sh\n\"{found}\" \"$@\"\ns=$?\nsleep 0.3\nexit $s\n");
+            File.SetUnixFileMode(SevenZip.ExecutablePath, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
         }
 
         [Fact]
@@ -35,6 +38,18 @@ namespace WellaRex.Tests
 
             Assert.True(await SevenZip.TryGetArchivePassword(file, time => time == 0 ? "wrong" : "right"));
             Assert.Equal("right", file.Password);
+        }
+
+        [Fact]
+        public async Task AFileThatIsNoArchiveGivesTheCorruptedFileTip()
+        {
+            var bad = Path.Combine(Directory.CreateTempSubdirectory().FullName, "bad.zip");
+            File.WriteAllText(bad, "no archive");
+            System.Windows.Application.Current = new System.Windows.Application();
+            System.Windows.Application.Current.Resources["FileCorrupted"] = "corrupted";
+
+            Assert.False(await SevenZip.TryLoadArchiveItems(new ArchiveFile { FilePath = bad }, time => null));
+            Assert.Equal("corrupted", WellaRex.Views.PromptInfoWindow.Instance.Tip);
         }
     }
 }

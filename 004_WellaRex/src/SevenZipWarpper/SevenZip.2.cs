@@ -140,7 +140,7 @@ namespace WellaRex.SevenZipWarpper
                         p.WaitForExit();
                         // An unreadable file ends the loop: the corrupted-file tip is shown on the
                         // UI thread through the dispatcher, and the result is false.
-                        if (errorLines.Any(line => line.Contains(SpecialWord.CANNOT_OPEN_AS_ARCHIVE)))
+                        if (errorLines.Any(line => line.Contains(SpecialWord.CANNOT_OPEN_AS_ARCHIVE) || line.Contains(SpecialWord.CANNOT_OPEN_AS_TYPED_ARCHIVE)))
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
@@ -275,6 +275,7 @@ namespace WellaRex.SevenZipWarpper
     {
         public const string CANNOT_OPEN_SOME_AS_ARCHIVE = "Can't open as archive";
         public const string CANNOT_OPEN_AS_ARCHIVE = "Cannot open the file as archive";
+        public const string CANNOT_OPEN_AS_TYPED_ARCHIVE = "Cannot open the file as ["; // "[zip] archive" when the name gives the type
         public const string WRONG_PASSWORD_TO_OPEN = "Cannot open encrypted archive. Wrong password?";
         public const string UNEXPECTED_END_OF_ARCHIVE = "Unexpected end of archive";
         public const string WRONG_PASSWORD_WITH_ITEM = "ERROR: Wrong password : ";
