@@ -207,7 +207,7 @@ namespace WellaRex.SevenZipWarpper
                             p.WaitForExit();
                             // Any run without a wrong-password error line counts as success, and
                             // the password is stored for extraction.
-                            if (!errorLines.Any(line => line.StartsWith(SpecialWord.WRONG_PASSWORD_WITH_ITEM) || line.StartsWith(SpecialWord.WRONG_PASSWORD_ENCRYPTED_WITH_ITEM)))
+                            if (!errorLines.Any(line => line.StartsWith(SpecialWord.WRONG_PASSWORD_WITH_ITEM) || line.Contains(SpecialWord.WRONG_PASSWORD_IN_ENCRYPTED_ITEM)))
                             {
                                 archiveFile.Password = password;
                                 archiveFile.PasswordLoaded = true;
@@ -268,8 +268,7 @@ namespace WellaRex.SevenZipWarpper
 
     /// <summary>
     /// Console texts printed by 7z, matched against output lines. WRONG_PASSWORD_WITH_ITEM (zip),
-    /// WRONG_PASSWORD_ENCRYPTED_WITH_ITEM (7z) and CRC_FAILED_WITH_ITEM are prefixes that are
-    /// followed by the item path.
+    /// WRONG_PASSWORD_IN_ENCRYPTED_ITEM (7z) and CRC_FAILED_WITH_ITEM are followed by the item path.
     /// </summary>
     public class SpecialWord
     {
@@ -279,7 +278,7 @@ namespace WellaRex.SevenZipWarpper
         public const string WRONG_PASSWORD_TO_OPEN = "Cannot open encrypted archive. Wrong password?";
         public const string UNEXPECTED_END_OF_ARCHIVE = "Unexpected end of archive";
         public const string WRONG_PASSWORD_WITH_ITEM = "ERROR: Wrong password : ";
-        public const string WRONG_PASSWORD_ENCRYPTED_WITH_ITEM = "ERROR: Data Error in encrypted file. Wrong password? : ";
+        public const string WRONG_PASSWORD_IN_ENCRYPTED_ITEM = " in encrypted file. Wrong password? : "; // after "Data Error" or "CRC Failed"
         public const string CRC_FAILED_WITH_ITEM = "ERROR: CRC Failed : ";
         public const string EVERYTHING_IS_OK = "Everything is Ok";
         public const string SUB_ITEMS_ERRORS = "Sub items Errors:";
