@@ -192,11 +192,12 @@ namespace WellaRex.Utils
                             taskCtx.Operation = command;
                             taskCtx.OperationType = $"{LanguageHelper.GetValue("UnzippingFile")} \"{item}\"...";
 
-                            // The progress window gets its own UnzipParams holding the resolved
-                            // output path, leaving the caller's object unchanged. RequestId is
-                            // copied so later reports match this request.
+                            // The progress window gets its own UnzipParams holding this archive's
+                            // path and the resolved output path, leaving the caller's object
+                            // unchanged. RequestId is copied so later reports match this request.
                             taskCtx.UnzipParams = new UnzipParams
                             {
+                                SourceName = item,
                                 ArchiveFile = archiveFile,
                                 OutPath = outPath,
                                 DeleteSourceFile = unzipParams.DeleteSourceFile,
