@@ -140,7 +140,7 @@ namespace WellaRex.SevenZipWarpper
                         p.WaitForExit();
                         // An unreadable file ends the loop: the corrupted-file tip is shown on the
                         // UI thread through the dispatcher, and the result is false.
-                        if (errorLines.Any(line => line.Contains(SpecialWord.CANNOT_OPEN_AS_ARCHIVE)))
+                        if (errorLines.Any(line => line.Contains(SpecialWord.CANNOT_OPEN_AS_ARCHIVE) || line.Contains(SpecialWord.CANNOT_OPEN_AS_TYPED_ARCHIVE)))
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
@@ -207,7 +207,7 @@ namespace WellaRex.SevenZipWarpper
                             p.WaitForExit();
                             // Any run without a wrong-password error line counts as success, and
                             // the password is stored for extraction.
-                            if (!errorLines.Any(line => line.StartsWith(SpecialWord.WRONG_PASSWORD_WITH_ITEM)))
+                            if (!errorLines.Any(line => line.StartsWith(SpecialWord.WRONG_PASSWORD_WITH_ITEM) || line.Contains(SpecialWord.WRONG_PASSWORD_IN_ENCRYPTED_ITEM)))
                             {
                                 archiveFile.Password = password;
                                 archiveFile.PasswordLoaded = true;
@@ -267,16 +267,18 @@ namespace WellaRex.SevenZipWarpper
     }
 
     /// <summary>
-    /// Console texts printed by 7z, matched against output lines. WRONG_PASSWORD_WITH_ITEM and
-    /// CRC_FAILED_WITH_ITEM are prefixes that are followed by the item path.
+    /// Console texts printed by 7z, matched against output lines. WRONG_PASSWORD_WITH_ITEM (zip),
+    /// WRONG_PASSWORD_IN_ENCRYPTED_ITEM (7z) and CRC_FAILED_WITH_ITEM are followed by the item path.
     /// </summary>
     public class SpecialWord
     {
         public const string CANNOT_OPEN_SOME_AS_ARCHIVE = "Can't open as archive";
         public const string CANNOT_OPEN_AS_ARCHIVE = "Cannot open the file as archive";
+        public const string CANNOT_OPEN_AS_TYPED_ARCHIVE = "Cannot open the file as ["; // "[zip] archive" when the name gives the type
         public const string WRONG_PASSWORD_TO_OPEN = "Cannot open encrypted archive. Wrong password?";
         public const string UNEXPECTED_END_OF_ARCHIVE = "Unexpected end of archive";
         public const string WRONG_PASSWORD_WITH_ITEM = "ERROR: Wrong password : ";
+        public const string WRONG_PASSWORD_IN_ENCRYPTED_ITEM = " in encrypted file. Wrong password? : "; // after "Data Error" or "CRC Failed"
         public const string CRC_FAILED_WITH_ITEM = "ERROR: CRC Failed : ";
         public const string EVERYTHING_IS_OK = "Everything is Ok";
         public const string SUB_ITEMS_ERRORS = "Sub items Errors:";
