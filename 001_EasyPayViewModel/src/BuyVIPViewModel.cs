@@ -153,7 +153,7 @@ namespace EasyPay.ViewModel
             AnalysisServices.SendDataBuriedPoint("VIP页面");
             if (IsShowDiscountNative)
             {
-                GetItemPriceById();
+                await GetItemPriceById();
             }
             else
             {
@@ -215,10 +215,9 @@ namespace EasyPay.ViewModel
         /// <summary>
         /// 获取前3个有优惠的价格
         /// </summary>
-        private async void GetItemPriceById()
+        private async System.Threading.Tasks.Task GetItemPriceById()
         {
-            // Async void, so the caller continues before the request finishes. Channels without a
-            // case request nothing.
+            // Channels without a case request nothing.
             switch (UserAccountHelper.CurrentPlatform)
             {
                 case DataServicesPlatform.Huawei:
@@ -264,6 +263,12 @@ namespace EasyPay.ViewModel
         private void DefaultAccount_CurrentLoginStatusChanged(LoginStatus obj)
         {
             GetLoginMessage();
+        }
+
+        private void UnsubscribeAccountEvents()
+        {
+            UserAccountHelper.DefaultAccount.CurrentLoginStatusChanged -= DefaultAccount_CurrentLoginStatusChanged;
+            UserAccountHelper.DefaultAccount.CurrentPrivilegeStatusChanged -= DefaultAccount_CurrentPrivilegeStatusChanged;
         }
         public void GetLoginMessage()
         {
@@ -522,6 +527,7 @@ namespace EasyPay.ViewModel
             //已是VIP界面模式直接关闭，或者订阅信息拿不到，直接关闭
             if (this.IsShowReadyBuy || this.GetPrivilegeStatus != PrivilegeStatus.Suc)
             {
+                UnsubscribeAccountEvents();
                 CloseAction?.Invoke();
             }
             else
@@ -543,6 +549,7 @@ namespace EasyPay.ViewModel
                     var leave = await Dialog.Show(v, "BuyVIP").GetResultAsync<bool>();
                     if (leave)
                     {
+                        UnsubscribeAccountEvents();
                         CloseAction?.Invoke();
                     }
                     else
@@ -556,6 +563,7 @@ namespace EasyPay.ViewModel
                 }
                 else
                 {
+                    UnsubscribeAccountEvents();
                     CloseAction?.Invoke();
                 }
             }
