@@ -128,10 +128,13 @@ namespace EasyPay.ViewModel
         /// </summary>
         public static BitmapImage Code(string msg, int version, int pixel)
         {
-            QRCodeGenerator qrGenerator = new QRCodeGenerator();
-            QRCodeData qrCodeData = qrGenerator.CreateQrCode(msg, QRCodeGenerator.ECCLevel.L, true, true, QRCodeGenerator.EciMode.Utf8, version);
-            QRCode qrCode = new QRCode(qrCodeData);
-            return BitmapTool.ToBitmapImage(qrCode.GetGraphic(pixel, System.Drawing.Color.Black, Color.White, (Bitmap)null, 32, 2, true));
+            using (QRCodeGenerator qrGenerator = new QRCodeGenerator())
+            using (QRCodeData qrCodeData = qrGenerator.CreateQrCode(msg, QRCodeGenerator.ECCLevel.L, true, true, QRCodeGenerator.EciMode.Utf8, version))
+            using (QRCode qrCode = new QRCode(qrCodeData))
+            using (Bitmap bitmap = qrCode.GetGraphic(pixel, System.Drawing.Color.Black, Color.White, (Bitmap)null, 32, 2, true))
+            {
+                return BitmapTool.ToBitmapImage(bitmap);
+            }
         }
     }
 }
