@@ -58,8 +58,14 @@ namespace Torlavex.AppBase.Pay
             }
             // Started before ShowDialog, because ShowDialog blocks until the dialog closes; the
             // dialog text is then updated through RunOnUI.
-            GotoBrowserPayAsync(orderInfo);
+            var window = _waitingWindow;
+            var payTask = GotoBrowserPayAsync(orderInfo);
+            _ = payTask.ContinueWith(_ => UIEx.RunOnUI(() => window.Close()), TaskContinuationOptions.OnlyOnFaulted);
             _waitingWindow.ShowDialog();
+            if (payTask.IsFaulted)
+            {
+                await payTask;
+            }
             await Task.CompletedTask;
         }
 
