@@ -36,7 +36,7 @@ namespace Torlavex.AppBase
             }
             return new User
             {
-                Id = await _msUser.GetPropertyAsync(KnownUserProperties.GuestHost) as string,
+                Id = await _msUser.GetPropertyAsync(KnownUserProperties.AccountName) as string,
                 Account = await _msUser.GetPropertyAsync(KnownUserProperties.DisplayName) as string
             };
         }
