@@ -88,14 +88,14 @@ namespace Torlavex.AppBase
         }
 
         /// <summary>
-        /// Returns the first character that is neither a digit nor a dot, so "€9.99" gives "€".
+        /// Returns the first character that is not a digit, dot, comma or whitespace, so "€9.99" and "9,99 €" give "€".
         /// Null input makes Regex.Match throw, and the catch turns that into an empty string.
         /// </summary>
         public string ExtractCurrencySymbol(string input)
         {
             try
             {
-                System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(input, @"[^\d.]");
+                System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(input, @"[^\d.,\s]");
                 if (match.Success)
                 {
                     return match.Value;
