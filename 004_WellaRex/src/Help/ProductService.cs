@@ -218,11 +218,16 @@ namespace WellaRex.Help
             get
             {
                 // Example: for language "it-IT", which has no entry, the English captions are
-                // returned.
-                if (this._companyInformationDictionary.ContainsKey(_language))
-                    return this._companyInformationDictionary[_language];
-                else
-                    return this._companyInformationDictionary["en-US"];
+                // returned; until the dictionary is filled, null is returned.
+                lock (this._companyInformationDictionary)
+                {
+                    if (this._companyInformationDictionary.ContainsKey(_language))
+                        return this._companyInformationDictionary[_language];
+                    else if (this._companyInformationDictionary.ContainsKey("en-US"))
+                        return this._companyInformationDictionary["en-US"];
+                    else
+                        return null;
+                }
             }
         }
 
@@ -260,19 +265,28 @@ namespace WellaRex.Help
             // because CompanyInformationData falls back to it.
             await Task.Run(() =>
             {
-
-                _companyInformationDictionary.Add("zh-CN", new TitleModel("开发者", "产品官网", "邮箱", "电话", "隐私政策", "用户协议", "我们的产品"));
-                _companyInformationDictionary.Add("en-US", new TitleModel("Developer", "Product official website", "Mailbox", "Phone", "Privacy Policy", "User Agreement", "Our products"));
-                _companyInformationDictionary.Add("fr-FR", new TitleModel("Les développeurs", "Site officiel du produit", "Boites aux lettres", "Téléphone", "Politique de confidentialité", "Accord de l'utilisateur", "Nos produits"));
-                _companyInformationDictionary.Add("de-DE", new TitleModel("Entwickler", "Produkt offizielle Website", "Briefkasten", "Telefon", "Datenschutz-Bestimmungen", "Nutzungsbedingungen", "Unsere Produkte"));
-                _companyInformationDictionary.Add("vi-VN", new TitleModel("Nhà phát triển", "Trang web chính thức của sản phẩm", "Hộp thư", "Điện thoại", "Chính sách bảo mật", "sự thỏa thuận của người dùng", "Sản phẩm của chúng tôi"));
-                _companyInformationDictionary.Add("pt-PT", new TitleModel("Desenvolvedores", "Site oficial do produto", "Caixa de correio", "telefone", "Política de Privacidade", "Termo de Acordo do Usuário", "Nossos produtos"));
-                _companyInformationDictionary.Add("ru-RU", new TitleModel("Разработчики", "Официальный сайт продукта", "Почтовый ящик", "Телефон", "политика конфиденциальности", "Пользовательское Соглашение", "Наши продукты"));
-                _companyInformationDictionary.Add("ja-JP", new TitleModel("開発者", "製品公式サイト", "メールボックス", "電話", "個人情報保護方針", "ユーザー規約", "当社の製品"));
-                _companyInformationDictionary.Add("es-ES", new TitleModel("Desarrolladores", "Sitio web oficial del producto", "Buzón", "Teléfono", "Política de privacidad", "Acuerdo del Usuario", "Nuestros productos"));
-                _companyInformationDictionary.Add("ko-KR", new TitleModel("개발자", "제품 공식 웹 사이트", "사서함", "전화", "개인 정보 정책", "사용자 동의", "우리의 제품"));
-                _companyInformationDictionary.Add("th-TH", new TitleModel("นักพัฒนา", "เว็บไซต์อย่างเป็นทางการของผลิตภัณฑ์", "ตู้จดหมาย", "โทรศัพท์", "นโยบายความเป็นส่วนตัว", "ข้อตกลงการใช้", "ผลิตภัณฑ์ของเรา"));
+                lock (_companyInformationDictionary)
+                {
+                    _companyInformationDictionary.Add("zh-CN", new TitleModel("开发者", "产品官网", "邮箱", "电话", "隐私政策", "用户协议", "我们的产品"));
+                    _companyInformationDictionary.Add("en-US", new TitleModel("Developer", "Product official website", "Mailbox", "Phone", "Privacy Policy", "User Agreement", "Our products"));
+                    _companyInformationDictionary.Add("fr-FR", new TitleModel("Les développeurs", "Site officiel du produit", "Boites aux lettres", "Téléphone", "Politique de confidentialité", "Accord de l'utilisateur", "Nos produits"));
+                    _companyInformationDictionary.Add("de-DE", new TitleModel("Entwickler", "Produkt offizielle Website", "Briefkasten", "Telefon", "Datenschutz-Bestimmungen", "Nutzungsbedingungen", "Unsere Produkte"));
+                    _companyInformationDictionary.Add("vi-VN", new TitleModel("Nhà phát triển", "Trang web chính thức của sản phẩm", "Hộp thư", "Điện thoại", "Chính sách bảo mật", "sự thỏa thuận của người dùng", "Sản phẩm của chúng tôi"));
+                    _companyInformationDictionary.Add("pt-PT", new TitleModel("Desenvolvedores", "Site oficial do produto", "Caixa de correio", "telefone", "Política de Privacidade", "Termo de Acordo do Usuário", "Nossos produtos"));
+                    _companyInformationDictionary.Add("ru-RU", new TitleModel("Разработчики", "Официальный сайт продукта", "Почтовый ящик", "Телефон", "политика конфиденциальности", "Пользовательское Соглашение", "Наши продукты"));
+                    _companyInformationDictionary.Add("ja-JP", new TitleModel("開発者", "製品公式サイト", "メールボックス", "電話", "個人情報保護方針", "ユーザー規約", "当社の製品"));
+                    _companyInformationDictionary.Add("es-ES", new TitleModel("Desarrolladores", "Sitio web oficial del producto", "Buzón", "Teléfono", "Política de privacidad", "Acuerdo del Usuario", "Nuestros productos"));
+                    _companyInformationDictionary.Add("ko-KR", new TitleModel("개발자", "제품 공식 웹 사이트", "사서함", "전화", "개인 정보 정책", "사용자 동의", "우리의 제품"));
+                    _companyInformationDictionary.Add("th-TH", new TitleModel("นักพัฒนา", "เว็บไซต์อย่างเป็นทางการของผลิตภัณฑ์", "ตู้จดหมาย", "โทรศัพท์", "นโยบายความเป็นส่วนตัว", "ข้อตกลงการใช้", "ผลิตภัณฑ์ของเรา"));
+                }
             });
+            this.OnPropertyChanged("Developer");
+            this.OnPropertyChanged("WebSite");
+            this.OnPropertyChanged("Email");
+            this.OnPropertyChanged("Phone");
+            this.OnPropertyChanged("PrivacyPolicy");
+            this.OnPropertyChanged("UserAgreement");
+            this.OnPropertyChanged("OurProducts");
         }
 
         /// <summary>
@@ -334,39 +348,36 @@ namespace WellaRex.Help
         /// <param name="region">地域(地域)</param>
         private void LanguageChangedEventHandler(string region)
         {
-            // Nothing happens until at least one product has loaded; a change made before that
-            // leaves _language, and so the captions, at the old language.
-            if (this.ProductsObservableCollection.Count > 0)
+            // The language is updated even before any product has loaded; products not yet
+            // loaded are localized when they are read.
+            this._language = region;
+            // Captions that depend on _language are notified again; the fixed *_Value texts
+            // and AppVersion are not, except the two links that switch on zh-CN.
+            this.OnPropertyChanged("Developer");//开发者
+            this.OnPropertyChanged("WebSite");//产品官网
+            this.OnPropertyChanged("Email");//邮箱
+            this.OnPropertyChanged("Phone");//电话
+            this.OnPropertyChanged("PrivacyPolicy");//隐私政策
+            this.OnPropertyChanged("PrivacyPolicy_Value");//隐私政策-值
+            this.OnPropertyChanged("UserAgreement");//用户协议
+            this.OnPropertyChanged("UserAgreement_Value");//用户协议-值
+            this.OnPropertyChanged("OurProducts");//我们的产品
+            // Each product's setters raise their own PropertyChanged, so list items refresh
+            // without the collection being replaced.
+            foreach (ProductModel product in this.ProductsObservableCollection)
             {
-                this._language = region;
-                // Captions that depend on _language are notified again; the fixed *_Value texts
-                // and AppVersion are not, except the two links that switch on zh-CN.
-                this.OnPropertyChanged("Developer");//开发者
-                this.OnPropertyChanged("WebSite");//产品官网
-                this.OnPropertyChanged("Email");//邮箱
-                this.OnPropertyChanged("Phone");//电话
-                this.OnPropertyChanged("PrivacyPolicy");//隐私政策
-                this.OnPropertyChanged("PrivacyPolicy_Value");//隐私政策-值
-                this.OnPropertyChanged("UserAgreement");//用户协议
-                this.OnPropertyChanged("UserAgreement_Value");//用户协议-值
-                this.OnPropertyChanged("OurProducts");//我们的产品
-                // Each product's setters raise their own PropertyChanged, so list items refresh
-                // without the collection being replaced.
-                foreach (ProductModel product in this.ProductsObservableCollection)
+                // Region is the value that was passed to SettingService.Language, which may
+                // differ from the stored code when that code was replaced by en-US; a code
+                // with no entry falls back to en-US.
+                if (product.MultiLanguageDictionary.ContainsKey(region))
                 {
-                    // Region is the value that was passed to SettingService.Language, which may
-                    // differ from the stored code when that code was replaced by en-US; a code
-                    // with no entry falls back to en-US.
-                    if (product.MultiLanguageDictionary.ContainsKey(region))
-                    {
-                        product.DisplayName = product.MultiLanguageDictionary[region].DisplayName;
-                        product.Description = product.MultiLanguageDictionary[region].Description;
-                    }
-                    else
-                    {
-                        product.DisplayName = product.MultiLanguageDictionary["en-US"].DisplayName;
-                        product.Description = product.MultiLanguageDictionary["en-US"].Description;
-                    }
+                    product.DisplayName = product.MultiLanguageDictionary[region].DisplayName;
+                    product.Description = product.MultiLanguageDictionary[region].Description;
+                }
+                else
+                {
+                    product.DisplayName = product.MultiLanguageDictionary["en-US"].DisplayName;
+                    product.Description = product.MultiLanguageDictionary["en-US"].Description;
                 }
             }
         }
