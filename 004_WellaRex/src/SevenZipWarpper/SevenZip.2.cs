@@ -257,10 +257,11 @@ namespace WellaRex.SevenZipWarpper
                     if (archiveFile.Password != null)
                         p.StandardInput.WriteLine(archiveFile.Password);
                     // Because -bse1 moves errors to standard output, the output reader handles
-                    // progress, error reports and stopping. The task completes when that reader
-                    // finishes.
-                    GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, stoppedProcessFunc);
+                    // progress, error reports and stopping. The task completes when both readers
+                    // finish.
+                    var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, stoppedProcessFunc);
                     await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, stoppedProcessFunc);
+                    await errorTask;
                 }
             });
         }
