@@ -49,7 +49,7 @@ namespace WellaRex.Shell
                 var externalLocation = AppDomain.CurrentDomain.BaseDirectory;
                 // Path.Combine returns sparsePkgPath unchanged when it is absolute and otherwise
                 // resolves it under the base directory.
-                if (File.Exists(sparsePkgPath) && RegisterSparsePackage(externalLocation, Path.Combine(externalLocation, sparsePkgPath), packFullName))
+                if (File.Exists(Path.Combine(externalLocation, sparsePkgPath)) && RegisterSparsePackage(externalLocation, Path.Combine(externalLocation, sparsePkgPath), packFullName))
                 {
                     // The shell is refreshed only after a fresh registration completes. An
                     // already-present package, an error or a cancellation skips the refresh.
@@ -115,6 +115,7 @@ namespace WellaRex.Shell
                         sparsePkgPath);
                     // Blocks until deployment finishes, so the Status checked next is final.
                     opCompletedEvent.WaitOne();
+                    opCompletedEvent.Dispose();
 
                     if (deploymentOperation.Status ==
                             AsyncStatus.Error)
@@ -172,6 +173,7 @@ namespace WellaRex.Shell
     });
 
             opCompletedEvent.WaitOne();
+            opCompletedEvent.Dispose();
         }
     }
 }
