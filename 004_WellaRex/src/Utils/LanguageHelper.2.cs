@@ -54,7 +54,7 @@ namespace WellaRex.Utils
                 {
                     //设置为英文
                     System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-us");
-                    var culture = CultureInfo.CurrentCulture;
+                    var culture = CultureInfo.CurrentUICulture;
                     //加载对应于Resource文件夹下相同名称的语言文件
                     rd = Application.LoadComponent(new Uri("/Resources/Globalization/" + culture.Name + ".xaml", UriKind.Relative)) as ResourceDictionary;
                     //记录当前语言
@@ -98,7 +98,7 @@ namespace WellaRex.Utils
                 if (string.IsNullOrWhiteSpace(la))
                 {
                     System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-us");
-                    var culture = CultureInfo.CurrentCulture;
+                    var culture = CultureInfo.CurrentUICulture;
                     rd = Application.LoadComponent(new Uri("/Resources/Globalization/" + culture.Name + ".xaml", UriKind.Relative)) as ResourceDictionary;
                     LanguageHelper.Getlanguage = culture.Name;
                 }
@@ -108,13 +108,13 @@ namespace WellaRex.Utils
                     // The dictionary is loaded again on every call and scanned linearly for the
                     // key.
                     rd = Application.LoadComponent(new Uri("/Resources/Globalization/" + la + ".xaml", UriKind.Relative)) as ResourceDictionary;
-                    foreach (var item in rd.Keys)
+                }
+                foreach (var item in rd.Keys)
+                {
+                    if (item.ToString() == key)
                     {
-                        if (item.ToString() == key)
-                        {
-                            result = rd[key].ToString();
-                            break;
-                        }
+                        result = rd[key].ToString();
+                        break;
                     }
                 }
 
