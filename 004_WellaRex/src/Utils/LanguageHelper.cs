@@ -105,14 +105,14 @@ namespace WellaRex.Utils
                 {
                     res = Application.LoadComponent(new Uri
                         ("/Resources/Globalization/" + lang + ".xaml", UriKind.Relative)) as ResourceDictionary;
+                }
 
-                    foreach (var item in res.Keys)
+                foreach (var item in res.Keys)
+                {
+                    if (item.ToString() == key)
                     {
-                        if (item.ToString() == key)
-                        {
-                            value = res[key].ToString();
-                            break;
-                        }
+                        value = res[key].ToString();
+                        break;
                     }
                 }
             }
