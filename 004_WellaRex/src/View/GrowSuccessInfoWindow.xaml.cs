@@ -25,6 +25,7 @@ namespace WellaRex.View
     public partial class GrowSuccessInfoWindow : Window
     {
         DispatcherTimer timer;
+        bool closing;
         public Action CloseApp;
         public void ShowGrowSuccessInfo(string message, Action action = null)
         {
@@ -57,7 +58,8 @@ namespace WellaRex.View
             };
             doubleAnimation.Completed += (a, b) =>
             {
-                StartCloseTimer();
+                if (!closing)
+                    StartCloseTimer();
             };
             // Compose adds this animation after any Left animation already running instead of
             // cutting it off.
@@ -87,6 +89,7 @@ namespace WellaRex.View
 
         private void Stop()
         {
+            closing = true;
             // The timer is null when closing starts before the slide-in has finished, because it
             // is created only after the slide-in.
             if (timer != null)
