@@ -32,6 +32,7 @@ namespace WellaRex.View
         /// the mouse handlers both check for null.
         /// </summary>
         private DispatcherTimer timer;
+        private bool closing;
 
         /// <summary>
         /// 关闭app回调
@@ -103,7 +104,8 @@ namespace WellaRex.View
             animation.Completed += (a, b) =>
             {
                 // The auto-close countdown begins only once the window is fully in view.
-                StartCloseTimer();
+                if (!closing)
+                    StartCloseTimer();
             };
 
             //启动动画
@@ -138,6 +140,7 @@ namespace WellaRex.View
 
         private void Stop(bool flag = true)
         {
+            closing = true;
             if (timer != null)
             {
                 // Detaching the handler keeps a later tick from running Stop a second time while
@@ -145,6 +148,7 @@ namespace WellaRex.View
                 timer.Tick -= TimerTick;
                 //关闭定时器
                 timer.Stop();
+                timer = null;
             }
 
             //动画退出
