@@ -77,8 +77,9 @@ namespace WellaRex.ViewModel
             keyValues.Add("reasons", ComplaintDetail + "\r\n版本号:" + AppInfo.Current.Version + "\r\n渠道:" + AppInfo.Current.Platform);
             keyValues.Add("systemType", "windows");
             keyValues.Add("appName", AppInfo.Current.AppName);
-            // The image goes as a one-item list holding the path part of ImageUri.
-            if (await ComplaintHelper.ComplaintAsync(keyValues, new List<string> { ImageUri.AbsolutePath }))
+            // The image goes as a one-item list holding the local path of ImageUri, or an empty list
+            // when no image is chosen.
+            if (await ComplaintHelper.ComplaintAsync(keyValues, ImageUri == null ? new List<string>() : new List<string> { ImageUri.LocalPath }))
             {
             }
         }
