@@ -99,7 +99,7 @@ namespace WellaRex.ViewModel
             st.Add("appName", this.AppName);
             // Submit is async void, so an exception from this call reaches the dispatcher instead
             // of the command's caller.
-            await ComplaintHelper.ComplaintAsync(st, new List<string>() { ImageUri.AbsolutePath });
+            await ComplaintHelper.ComplaintAsync(st, ImageUri == null ? new List<string>() : new List<string>() { ImageUri.LocalPath });
         }
     }
 }
