@@ -5,7 +5,7 @@
  * StartImageCompress runs a thread-pool task over the uncompressed items. Each item goes either to
  * CompressionImage, which resizes and re-encodes it, or to ZipImage, which searches encoder
  * quality toward a byte target, and the item is then marked done and Progress moves. A
- * continuation hides the bar, and when output paths were gathered it reports the finish, counts
+ * continuation hides the bar, and when any item was processed it reports the finish, counts
  * usage, closes the window and shows a feedback window. ImageCompressInfos must be assigned before
  * any command runs, since AddImage, RemoveImage and the start check all use it directly.
  */
@@ -168,13 +168,12 @@ namespace WellaRex.ViewModel
 			get => exportCustomPath;
 			set
 			{
-				exportCustomPath = value;
 				Set(ref exportCustomPath, value, true);
 			}
 		}
 
 		/// <summary>
-		/// Output folder used when ExportOrginalPath is false. At the start of each run it is
+		/// Output folder used when ExportOrginalPath is false. At the start of each such run it is
 		/// stored in the registry when it exists, and the constructor restores it from there.
 		/// </summary>
 		private string targetFolderName;
@@ -205,7 +204,7 @@ namespace WellaRex.ViewModel
 		public RelayCommand<ImageCompressInfo> RemoveImageCommand { get; set; }
 
         /// <summary>
-        /// When true, the finish step calls CloseAction after a batch that gathered output paths.
+        /// When true, the finish step calls CloseAction after a batch that processed any item.
         /// </summary>
         private bool autoClose = true;
         public bool AutoClose { 
@@ -664,9 +663,8 @@ namespace WellaRex.ViewModel
 
         private void StartImageCompress()
         {
-            // Because of the grouping, a size text of "0" stops the run in every mode. Empty text
-            // stops it only in size mode.
-            if ((SpecifyFileSizeCompress && string.IsNullOrEmpty(SpecifyFileSize)) || SpecifyFileSize == "0")
+            // In size mode, empty text or a size text of "0" stops the run.
+            if (SpecifyFileSizeCompress && (string.IsNullOrEmpty(SpecifyFileSize) || SpecifyFileSize == "0"))
             {
                 var error = new SubmitSuccessWindow("大小不能为空或者为0");
                 error.Owner = Application.Current.MainWindow;
@@ -683,7 +681,7 @@ namespace WellaRex.ViewModel
                 error.ShowDialog();
                 return;
             }
-            if (Directory.Exists(TargetFolderName))
+            if (!ExportOrginalPath && Directory.Exists(TargetFolderName))
 				RegistryHelper.SetValue("image_custom_outPath", TargetFolderName);
             IsProgressBarVisible = true;
 
@@ -751,12 +749,22 @@ namespace WellaRex.ViewModel
                 Thread.Sleep(500);
                 IsProgressBarVisible = false;
                 Progress = 0;
-                // CompressionImage adds paths only when IsOpenFolder is on, and ZipImage never
-                // adds any. Because of that, the finish report, usage count, auto-close and popups
-                // all depend on that setting and on the mode.
-                if (OutPathList.Count > 0)
+                if (t.IsFaulted)
                 {
-                    if (SettingService.Instance.IsOpenFolder)
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        var error = new SubmitSuccessWindow(t.Exception.GetBaseException().Message);
+                        error.Owner = Application.Current.MainWindow;
+                        error.ShowDialog();
+                    });
+                    return;
+                }
+                // CompressionImage adds paths only when IsOpenFolder is on, and ZipImage never
+                // adds any. The finish report, usage count, auto-close and popups run once any
+                // item was processed.
+                if (i > 0)
+                {
+                    if (SettingService.Instance.IsOpenFolder && OutPathList.Count > 0)
                     {
                         SelectItemsHelper.SelectFileObjects(OutPathList.ToArray());
                     }
@@ -862,17 +870,14 @@ namespace WellaRex.ViewModel
 						// Creates the output folder when it is missing and does nothing when it
 						// exists.
 						Directory.CreateDirectory(Path.GetDirectoryName(newPath));
-						// The codec comes from the source's RawFormat. The format flags above only
-						// set the file extension.
-						bitmap.Save(newPath, GetEncoder(originalImage.RawFormat), myEncoderParameters);
+						// The codec follows the format flags above, and the original format uses the
+						// source's RawFormat.
+						bitmap.Save(newPath, GetEncoder(IsOriginalFormat ? originalImage.RawFormat : IsPng ? ImageFormat.Png : IsJpeg ? ImageFormat.Jpeg : originalImage.RawFormat), myEncoderParameters);
 						myEncoderParameters.Dispose();
 						myEncoderParameter.Dispose();
 						if (SettingService.Instance.IsOpenFolder)
 							OutPathList.Add(newPath);
 						
-					}
-					catch (Exception)
-					{
 					}
 					finally
 					{
@@ -1010,7 +1015,7 @@ namespace WellaRex.ViewModel
             else
                 targetFormat = ImageFormat.Jpeg;
             ImageCodecInfo iciinfo = GetEncoder(targetFormat);
-			long start = (long)StartQuality;
+			long start = Math.Min((long)StartQuality, 100);
 			long end = 100;
             while (true)
             {
@@ -1046,6 +1051,8 @@ namespace WellaRex.ViewModel
             }
 
             // The image is rebuilt from the last searched stream, so its format is targetFormat.
+            img.Dispose();
+            stream.Position = 0;
             img = Image.FromStream(stream);
             var newPath = filePath;
             if (ExportOrginalPath)
@@ -1069,9 +1076,12 @@ namespace WellaRex.ViewModel
             }
             Directory.CreateDirectory(Path.GetDirectoryName(newPath));
 
-            // Saving by path alone uses no quality parameter, and the returned size is read from
+            // Saving uses the searched encoder and quality, and the returned size is read from
             // the written file.
-            img.Save(newPath);
+            img.Save(newPath, iciinfo, eps);
+            img.Dispose();
+            stream.Dispose();
+            eps.Dispose();
             var info = new FileInfo(newPath);
             return info.Length;
         }
