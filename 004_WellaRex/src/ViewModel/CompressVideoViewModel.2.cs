@@ -105,7 +105,6 @@ namespace WellaRex.ViewModel
             get { return exportCustomPath; }
             set
             {
-                exportCustomPath = value;
                 Set(() => ExportCustomPath, ref exportCustomPath, value);
             }
         }
@@ -457,9 +456,9 @@ namespace WellaRex.ViewModel
                     {
                         IsProgressBarVisible = false;
                         Progress = 0;
-                        // The failure tip appears only when every file was skipped. If even one
-                        // file converted, the batch counts as a success.
-                        if (errorConvertCount == SourceName.Length)
+                        // The failure tip appears when the task failed or every file was skipped.
+                        // If even one file converted, the batch counts as a success.
+                        if (t.Exception != null || errorConvertCount == SourceName.Length)
                         {
                             PromptInfoWindow.Instance.ShowTipInfo(LanguageHelper.GetValue("Key159"));
                         }
@@ -507,7 +506,8 @@ namespace WellaRex.ViewModel
         {
             // Only the first source path counts, and nothing changes for a null or empty
             // selection. A file gives its own directory, so videos\a.mp4 gives videos. A directory
-            // gives its parent. A path that no longer exists leaves the folder unchanged.
+            // gives its parent, and a drive root gives itself. A path that no longer exists leaves
+            // the folder unchanged.
             if (ExportOrginalPath && SourceName != null && SourceName.Length > 0)
             {
                 string fullPath = SourceName[0];
@@ -519,7 +519,7 @@ namespace WellaRex.ViewModel
                     }
                     else if (Directory.Exists(fullPath))
                     {
-                        TargetFolderName = new DirectoryInfo(fullPath).Parent.FullName;
+                        TargetFolderName = new DirectoryInfo(fullPath).Parent?.FullName ?? fullPath;
                     }
                 }
             }
