@@ -86,7 +86,6 @@ namespace WellaRex.ViewModel
             get { return exportCustomPath; }
             set
             {
-                this.exportCustomPath = value;
                 Set(ref exportCustomPath, value, true);
             }
         }
@@ -310,8 +309,8 @@ namespace WellaRex.ViewModel
 
         public bool Result { get; set; }
         /// <summary>
-        /// Invoked on the UI thread after a run in which at least one file was probed successfully,
-        /// before any feedback window opens.
+        /// Invoked on the UI thread after a run that did not throw and in which at least one file
+        /// was probed successfully, before any feedback window opens.
         /// </summary>
         public Action CloseAction { get; set; }
         public CompressVideoViewModel()
@@ -540,9 +539,9 @@ namespace WellaRex.ViewModel
                     {
                         this.IsProgressBarVisible = false;
                         this.Progress = 0;
-                        // The failure tip appears only when every file failed to probe. A single
-                        // success takes the success path.
-                        if (errorConvertCount == this.SourceName.Length)
+                        // The failure tip appears when the loop threw or every file failed to
+                        // probe. Otherwise a single success takes the success path.
+                        if (t.Exception != null || errorConvertCount == this.SourceName.Length)
                         {
                             PromptInfoWindow.Instance.ShowTipInfo(LanguageHelper.GetValue("Key159"), 2);
                         }
@@ -600,9 +599,9 @@ namespace WellaRex.ViewModel
                 else if (Directory.Exists(path))
                 {
                     // For a directory, the output goes to its parent; for example, C:\Videos\Trip
-                    // gives C:\Videos. If the path is neither a file nor a directory,
-                    // TargetFolderName keeps its previous value.
-                    TargetFolderName = new DirectoryInfo(path).Parent.FullName;
+                    // gives C:\Videos, and a drive root such as D:\ gives itself. If the path is
+                    // neither a file nor a directory, TargetFolderName keeps its previous value.
+                    TargetFolderName = new DirectoryInfo(path).Parent?.FullName ?? path;
                 }
 
             }
