@@ -203,7 +203,7 @@ namespace WellaRex.ViewModel
                 // has finished.
                 passwordView.ShowDialog();
                 // A null or empty Result counts as no password: the flag is turned back off, and
-                // Password keeps its earlier value.
+                // the stored password is cleared.
                 if (!string.IsNullOrEmpty(viewModel.Result))
                 {
                     UsePassword = true;
@@ -212,6 +212,7 @@ namespace WellaRex.ViewModel
                 else
                 {
                     UsePassword = false;
+                    Password = null;
                 }
             }
             else
@@ -328,9 +329,9 @@ namespace WellaRex.ViewModel
             switch (Pathes.Count())
             {
                 case 1:
-                    // A path whose attributes equal Directory returns its own full path; any other
+                    // A path whose attributes include Directory returns its own full path; any other
                     // path returns its parent folder. Both results end in a backslash.
-                    return (File.GetAttributes(Pathes[0])
+                    return ((File.GetAttributes(Pathes[0]) & FileAttributes.Directory)
                                   == FileAttributes.Directory)
                         ? Path.GetFullPath(Pathes[0]) + "\\"
                         : (Path.GetDirectoryName(Pathes[0]) + "\\");
