@@ -123,7 +123,7 @@ namespace WellaRex.ViewModel
         public bool ExportCustomPath
         {
             get => exportCustomPath;
-            set { exportCustomPath = value; Set(() => ExportCustomPath, ref exportCustomPath, value, true);
+            set { Set(() => ExportCustomPath, ref exportCustomPath, value, true);
             }
         }
 
@@ -484,7 +484,8 @@ namespace WellaRex.ViewModel
                 vm.IsShowPassword = false;
                 // Blocks until the password dialog closes, so vm.Result is final on the next line.
                 com.ShowDialog();
-                // An empty or null result is taken as no password and turns UsePassword off.
+                // An empty or null result is taken as no password: UsePassword is turned off and
+                // the stored password is cleared.
                 if (!string.IsNullOrEmpty(vm.Result))
                 {
                     UsePassword = true;
@@ -493,6 +494,7 @@ namespace WellaRex.ViewModel
                 else
                 {
                     UsePassword = false;
+                    Password = null;
                 }
             }
             else
