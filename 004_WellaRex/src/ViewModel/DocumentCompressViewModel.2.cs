@@ -106,8 +106,8 @@ namespace WellaRex.ViewModel
         private async void OnLoad()
         {
             // successCount counts files whose XConvert returned true, and cancelCount counts files
-            // whose password prompt was dismissed. A file whose XConvert returns false is counted
-            // in neither.
+            // whose password prompt was dismissed. A file whose XConvert returns false, or whose
+            // load or compression throws, is counted in neither.
             int successCount = 0;
             int cancelCount = 0;
             // Five steps of 200 ms each add 10, so Progress reaches 50 after one second, before
@@ -127,9 +127,9 @@ namespace WellaRex.ViewModel
                 case FunctionType.PdfCompress:
                     foreach (var item in FilePath)
                     {
-                        // Each file loops until it is compressed or its prompt is cancelled. A
-                        // wrong password throws, the user is prompted, and the loop retries with
-                        // the new value.
+                        // Each file loops until it is compressed, fails or its prompt is
+                        // cancelled. A wrong password throws, the user is prompted, and the loop
+                        // retries with the new value.
                         while (true)
                         {
                             Aspose.Pdf.Document pdfDocument = null;
@@ -175,6 +175,12 @@ namespace WellaRex.ViewModel
                                     cancelCount += 1;
                                     break;
                                 }
+                            }
+                            catch (Exception)
+                            {
+                                Progress = 50 + Math.Round((double)index / FilePath.Length * 50, 0);
+                                index += 1;
+                                break;
                             }
                             finally
                             {
@@ -232,6 +238,12 @@ namespace WellaRex.ViewModel
                                     break;
                                 }
                             }
+                            catch (Exception)
+                            {
+                                Progress = 50 + Math.Round((double)index / FilePath.Length * 50, 0);
+                                index += 1;
+                                break;
+                            }
                             wordDocument = null;
                            
                         }
@@ -276,6 +288,12 @@ namespace WellaRex.ViewModel
                                     cancelCount += 1;
                                     break;
                                 }
+                            }
+                            catch (Exception)
+                            {
+                                Progress = 50 + Math.Round((double)index / FilePath.Length * 50, 0);
+                                index += 1;
+                                break;
                             }
                             finally
                             {
@@ -332,6 +350,12 @@ namespace WellaRex.ViewModel
                                         break;
                                     }
                                 }
+                                catch (Exception)
+                                {
+                                    Progress = 50 + Math.Round((double)index / FilePath.Length * 50, 0);
+                                    index += 1;
+                                    break;
+                                }
                                 wordDocument = null;
                             }
                             else
@@ -368,6 +392,12 @@ namespace WellaRex.ViewModel
                                         cancelCount += 1;
                                         break;
                                     }
+                                }
+                                catch (Exception)
+                                {
+                                    Progress = 50 + Math.Round((double)index / FilePath.Length * 50, 0);
+                                    index += 1;
+                                    break;
                                 }
                                 finally
                                 {
