@@ -96,9 +96,9 @@ namespace WellaRex.ViewModel
                 case FunctionType.PdfCompress:
                         foreach (var item in this.FilePath)
                         {
-                            // Retries the same file until it loads or the user cancels. Success
-                            // and cancel both break out, while a password exception loops back
-                            // with the newly entered password.
+                            // Retries the same file until it loads or the user cancels. Success,
+                            // cancel and any other failure break out, while a password exception
+                            // loops back with the newly entered password.
                             while (true)
                             {
                                 Aspose.Pdf.Document documentpdf = null;
@@ -143,6 +143,10 @@ namespace WellaRex.ViewModel
                                         cancelCount++;
                                         break;
                                     }
+                                }
+                                catch (Exception)
+                                {
+                                    break;
                                 }
                                 finally
                                 {
@@ -196,6 +200,10 @@ namespace WellaRex.ViewModel
                                     break;
                                 }
                             }
+                            catch (Exception)
+                            {
+                                break;
+                            }
                         }
                     }
                     break;
@@ -239,6 +247,10 @@ namespace WellaRex.ViewModel
                                     cancelCount++;
                                     break;
                                 }
+                            }
+                            catch (Exception)
+                            {
+                                break;
                             }
                             finally
                             {
