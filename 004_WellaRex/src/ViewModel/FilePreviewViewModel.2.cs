@@ -195,9 +195,14 @@ namespace WellaRex.ViewModel
 
             // A fresh ArchiveFile is built instead of changing CodePage on the old one, so any
             // password and items from the previous load are dropped and may be asked for again.
-            ArchiveFile = new ArchiveFile() { FilePath = FilePath, CodePage = SelectArchiveLanguage.Code };
-            await SevenZip.TryLoadArchiveItems(ArchiveFile, InputPassword);
-            ArchiveItems = ArchiveFile.ArchiveItems;
+            var archive = new ArchiveFile() { FilePath = FilePath, CodePage = SelectArchiveLanguage.Code };
+            ArchiveFile = archive;
+            await SevenZip.TryLoadArchiveItems(archive, InputPassword);
+            if (archive != ArchiveFile)
+            {
+                return;
+            }
+            ArchiveItems = archive.ArchiveItems;
             IsLoading = false;
         }
 
@@ -218,9 +223,14 @@ namespace WellaRex.ViewModel
             base.Loaded(sender, e);
             // Takes the code page straight from the registry rather than from
             // SelectArchiveLanguage, so it is null when nothing was ever saved.
-            ArchiveFile = new ArchiveFile() { FilePath = FilePath, CodePage = RegistryHelper.GetValue<string>("achive_language", null) };
-            await SevenZip.TryLoadArchiveItems(ArchiveFile, InputPassword);
-            ArchiveItems = ArchiveFile.ArchiveItems;
+            var archive = new ArchiveFile() { FilePath = FilePath, CodePage = RegistryHelper.GetValue<string>("achive_language", null) };
+            ArchiveFile = archive;
+            await SevenZip.TryLoadArchiveItems(archive, InputPassword);
+            if (archive != ArchiveFile)
+            {
+                return;
+            }
+            ArchiveItems = archive.ArchiveItems;
             IsLoading = false;
         }
 
