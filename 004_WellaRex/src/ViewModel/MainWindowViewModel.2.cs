@@ -1005,12 +1005,11 @@ namespace WellaRex.ViewModel
                 {
                     case "compress":
                     case "win10_compress":
-                        // Reads the access rules of the first file's folder. If they are protected
-                        // from inheritance, the compress is refused with the permission tip.
+                        // Tries to create a file in the first file's folder. If that fails, the
+                        // compress is refused with the permission tip.
                         // Otherwise the output goes beside the first file: C:\A\x.txt and
                         // C:\A\y.txt compress into C:\A.
-                        DirectorySecurity security = new DirectorySecurity(Path.GetDirectoryName(files.First()), AccessControlSections.Access);
-                        var isReadOnly = security.AreAccessRulesProtected;
+                        var isReadOnly = !IsDirectoryWritable(Path.GetDirectoryName(files.First()));
                         if (isReadOnly)
                         {
                             PromptInfoWindow.Instance.ShowTipInfo(LanguageHelper.GetValue("InsufficientPermissions"), 2);
@@ -1134,6 +1133,25 @@ namespace WellaRex.ViewModel
                 }
             }
         }
+        private static bool IsDirectoryWritable(string directory)
+        {
+            try
+            {
+                using (File.Create(Path.Combine(directory, Path.GetRandomFileName()), 1, FileOptions.DeleteOnClose))
+                {
+                }
+                return true;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+        }
+
         private void SetFunctionIcon()
         {
             // Switches to the haiImage icon set; the Word and PPT icons keep their default paths.
