@@ -306,6 +306,7 @@ namespace WellaRex.ViewModel
                 else if(ex.HResult == -2146233088)
                 {
                     PromptInfoWindow.Instance.ShowTipInfo(LanguageHelper.GetValue("FileCorrupted"), 2);
+                    sucess = false;
                     // In this branch the result is set to true when outPath holds at least one
                     // file or folder, so partial output is still selected and reported. If outPath
                     // does not exist, GetFiles throws out of this catch into the alert in
@@ -370,9 +371,9 @@ namespace WellaRex.ViewModel
                     if (SettingService.Instance.IsOpenFolder)
                     {
                         // 如果是分卷选其中一个文件，那么要在文件名加上
-                        if (double.TryParse(CompressParams.VolumeSizeText, out double result1))
+                        if (long.TryParse(CompressParams.VolumeSizeText, out long result1) && result1 > 0)
                         {
-                            // When the volume size text parses as a number, the first volume's
+                            // When the volume size text parses as a whole number above zero, the first volume's
                             // name is selected instead; for example C:\out\a.7z becomes
                             // C:\out\a.7z.001.
                             outFullPath += ".001";
@@ -430,7 +431,7 @@ namespace WellaRex.ViewModel
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show(LanguageHelper.GetValue("Key136"), ex.Message);
+                System.Windows.MessageBox.Show(ex.Message, LanguageHelper.GetValue("Key136"));
             }
         }
 
@@ -478,8 +479,9 @@ namespace WellaRex.ViewModel
                 if (!string.IsNullOrEmpty(CompressParams.Password))
                 {
                     // The password is wrapped in double quotes so that spaces in it stay inside
-                    // one argument.
-                    command += " -p\"" + CompressParams.Password + "\"";
+                    // one argument. 7-Zip reads a double quote there only as quoting, so a
+                    // password holding one is left out and written to 7-Zip's standard input.
+                    command += CompressParams.Password.Contains('"') ? " -p" : " -p\"" + CompressParams.Password + "\"";
                 }
 
                 // 压缩文件完成后要删除源文件
@@ -568,6 +570,11 @@ namespace WellaRex.ViewModel
                         }
                     };
                     process.Start();
+                    // A bare -p makes 7-Zip ask for the password on standard input.
+                    if (CompressParams.Password?.Contains('"') == true)
+                    {
+                        process.StandardInput.WriteLine(CompressParams.Password);
+                    }
                     process.BeginOutputReadLine();
                     // The parameterless WaitForExit also waits until redirected output is fully
                     // handled, so success and errorMessage are final when returned.
