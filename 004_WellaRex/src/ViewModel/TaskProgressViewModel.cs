@@ -248,9 +248,8 @@ namespace WellaRex.ViewModel
             {
                 TopMostTool.TopMostWindows();
                 // One HResult shows the permissions tip and fails. Another shows the
-                // corrupted-file tip and sets success to true when outPath already holds any file
-                // or folder. Otherwise success keeps the value it had. Every other exception shows
-                // an alert and fails.
+                // corrupted-file tip and succeeds only when outPath already holds any file or
+                // folder. Every other exception shows an alert and fails.
                 if (ex.HResult == -2147024891)
                 {
                     PromptInfoWindow.Instance.ShowTipInfo(LanguageHelper.GetValue("InsufficientPermissions"), 2);
@@ -259,6 +258,7 @@ namespace WellaRex.ViewModel
                 else if (ex.HResult == -2146233088)
                 {
                     PromptInfoWindow.Instance.ShowTipInfo(LanguageHelper.GetValue("FileCorrupted"), 2);
+                    sucess = false;
                     if (Directory.GetFiles(outPath).Count() > 0 || Directory.GetDirectories(outPath).Count() > 0)
                     {
                         sucess = true;
@@ -307,7 +307,7 @@ namespace WellaRex.ViewModel
                     {
                         // For split archives the first volume is selected. For example, "D:\x.zip"
                         // becomes "D:\x.zip.001".
-                        if (double.TryParse(CompressParams.VolumeSizeText, out double r))
+                        if (long.TryParse(CompressParams.VolumeSizeText, out long r) && r > 0)
                         {
                             outFullPath += ".001";
                         }
@@ -354,8 +354,8 @@ namespace WellaRex.ViewModel
             catch (Exception ex)
             {
                 // MessageBox.Show takes the text first and the caption second, so the exception
-                // message appears as the caption.
-                System.Windows.MessageBox.Show(LanguageHelper.GetValue("Key136"), ex.Message);
+                // message appears as the text.
+                System.Windows.MessageBox.Show(ex.Message, LanguageHelper.GetValue("Key136"));
             }
         }
 
@@ -399,8 +399,10 @@ namespace WellaRex.ViewModel
                 }
                 if (!string.IsNullOrEmpty(CompressParams.Password))//压缩密码
                 {
-                    // The password is wrapped in quotes so spaces stay inside one argument.
-                    command = command + " -p\"" + CompressParams.Password + "\"";
+                    // The password is wrapped in quotes so spaces stay inside one argument. 7-Zip
+                    // reads a double quote there only as quoting, so a password holding one is
+                    // left out, and CommandLineCompress writes it to 7-Zip's standard input.
+                    command = command + (CompressParams.Password.Contains('"') ? " -p" : " -p\"" + CompressParams.Password + "\"");
                 }
                 if (CompressParams.DeleteSourceFile)
                 {
@@ -478,6 +480,11 @@ namespace WellaRex.ViewModel
                         }
                     });
                     process.Start();
+                    // A bare -p makes 7-Zip ask for the password on standard input.
+                    if (CompressParams.Password?.Contains('"') == true)
+                    {
+                        process.StandardInput.WriteLine(CompressParams.Password);
+                    }
                     process.BeginOutputReadLine();
                     // The parameterless WaitForExit also waits until redirected output has been
                     // read to the end, so success and errorMessage are final when returned.
