@@ -185,7 +185,7 @@ namespace WellaRex.ViewModel
         public Visibility PreviewInfoVisibility
         {
             get => previewInfoVisibility;
-            set => Set(nameof(previewInfoVisibility), ref previewInfoVisibility, value);
+            set => Set(nameof(PreviewInfoVisibility), ref previewInfoVisibility, value);
         }
         #endregion
 
@@ -384,6 +384,7 @@ namespace WellaRex.ViewModel
             if (SourceFileName.Length > 1)
             {
                 PreviewInfoVisibility = Visibility.Visible;
+                LoadVisibility = Visibility.Collapsed;
                 return;
             }
             ArchiveFile = new ArchiveFile() { FilePath = SourceFileName.First(), CodePage = RegistryHelper.GetValue<string>("achive_language") };
