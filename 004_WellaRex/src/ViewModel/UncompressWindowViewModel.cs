@@ -426,6 +426,7 @@ namespace WellaRex.ViewModel
             if (SourceFileName.Length > 1)
             {
                 PreviewInfoVisibility = Visibility.Visible;
+                LoadVisibility = Visibility.Collapsed;
                 return;
             }
             // The code page comes from the stored archive language setting and is null when that
