@@ -278,7 +278,7 @@ namespace WellaRex.ViewModels
             {
                 //自定义压缩
                 CustomCompress = SettingConfig.Instance.CustomCompressModel;
-                SelectedCompressFormat = CompressFormatModel.FirstOrDefault(v => v.Name.Equals(SettingConfig.Instance.CompressFormat, StringComparison.OrdinalIgnoreCase));
+                SelectedCompressFormat = CompressFormatModel?.FirstOrDefault(v => v.Name.Equals(SettingConfig.Instance.CompressFormat, StringComparison.OrdinalIgnoreCase));
                 CompressionLever = SettingConfig.Instance.CompressSpeed;
             }
             else
@@ -387,9 +387,9 @@ namespace WellaRex.ViewModels
                     foreach (var file in sourceName)
                     {
                         // This handle stays open while the image is processed. CompressionImage
-                        // opens the file a second time, which works only because its share mode
-                        // allows this handle's write access.
-                        using (FileStream fs = new FileStream(file, FileMode.Open))
+                        // opens the file a second time for reading, which this handle's share
+                        // mode allows.
+                        using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
                         {
                             //压缩
                             CompressionImage(file, SelectCompressFormat, string.IsNullOrEmpty(ImageWidth) ? 0 : int.Parse(ImageWidth), string.IsNullOrEmpty(ImageHeight) ? 0 : int.Parse(ImageHeight), ImageCompressionRatio);
@@ -409,6 +409,11 @@ namespace WellaRex.ViewModels
                     // go through the application dispatcher.
                     Application.Current.Dispatcher.Invoke(() =>
                     {
+                        if (t.IsFaulted)
+                        {
+                            MessengerInstance.Send(new AlertMessage() { Title = "错误", Message = t.Exception.GetBaseException().Message });
+                            return;
+                        }
                         CloseAction?.Invoke();
                         WellaRex.Unrar.Notification.Show(new AppNotification(Utils.LanguageHelper.GetValue("Key27")), ShowAnimation.VerticalMove, false);
                     });
@@ -432,8 +437,8 @@ namespace WellaRex.ViewModels
         /// <param name="percentage">比例（0-100）</param>
         private void CompressionImage(string filePath, CompressFormat compressFormat, int width=0, int height=0, int percentage=0)
         {
-            // FileShare.ReadWrite is required here because the caller already holds a handle with
-            // write access on the same file.
+            // FileShare.ReadWrite lets this read open alongside the caller's handle on the same
+            // file.
             using (var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 using (var image = System.Drawing.Image.FromStream(fs))
@@ -500,9 +505,10 @@ namespace WellaRex.ViewModels
 
                         EncoderParameter parameter = new EncoderParameter(quality, qualityPercentage);
                         encoderParams.Param[0] = parameter;
-                        // The codec is picked from the source image's raw format, not from the
-                        // chosen extension.
-                        bitmap.Save(_file, GetEncoder(image.RawFormat), encoderParams);
+                        // The codec follows the chosen output format, or the source image's raw
+                        // format when no conversion is chosen.
+                        var outputFormat = IsOriginalFormat ? image.RawFormat : IsPng ? ImageFormat.Png : IsJpeg ? ImageFormat.Jpeg : image.RawFormat;
+                        bitmap.Save(_file, GetEncoder(outputFormat), encoderParams);
                         encoderParams.Dispose();
                         parameter.Dispose();
 
@@ -512,9 +518,10 @@ namespace WellaRex.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        // A failed save is only reported to analytics. The loop continues, and the
-                        // bitmap is still disposed in finally.
+                        // A failed save is reported to analytics and passed on to the caller, and
+                        // the bitmap is still disposed in finally.
                         AnalysisServices.SendExceptionTrack(ex.ToString());
+                        throw;
                     }
                     finally
                     {
@@ -786,6 +793,7 @@ namespace WellaRex.ViewModels
                 // concatenated onto them.
                 SourcePath = SourcePath.EndsWith(@"\") ? SourcePath : SourcePath + @"\";
                 DestinationPath = DestinationPath.EndsWith(@"\") ? DestinationPath : DestinationPath + @"\";
+                success = true;
                 if (Directory.Exists(SourcePath))
                 {
                     if (!Directory.Exists(DestinationPath))
@@ -808,9 +816,8 @@ namespace WellaRex.ViewModels
                         }
                     }
                 }
-                // The result is false only when an exception is thrown while copying at this
-                // level.
-                success = true;
+                // The result is false when an exception is thrown while copying at this level
+                // or when a subfolder copy fails.
             }
             catch (Exception)
             {
