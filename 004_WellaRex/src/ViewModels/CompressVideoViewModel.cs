@@ -66,7 +66,6 @@ namespace WellaRex.ViewModels
             get { return exportCustomPath; }
             set
             {
-                exportCustomPath = value;
                 Set(ref exportCustomPath, value, true);
             }
         }
@@ -300,15 +299,15 @@ namespace WellaRex.ViewModels
                         if (videoInfo.Item1)
                         {
                             // Shrink-first scales Item3 by 0.3, 0.5 or 0.6 depending on
-                            // resolutionSet. With Item3 = 1000 the fallback gives "-b:v 600k".
+                            // Resolution. With Item3 = 1000 the fallback gives "-b:v 600k".
                             // Clarity-first uses 0.8 in its fallback, giving "-b:v 800k".
                             if (ShrinkFirst)
                             {
-                                if (resolutionSet == "320x240")
+                                if (Resolution == "320x240")
                                 {
                                     bitRateSet = $"-b:v {(int)(videoInfo.Item3 * 0.3)}k";
                                 }
-                                else if (resolutionSet == "480x320")
+                                else if (Resolution == "480x320")
                                 {
                                     bitRateSet = $"-b:v {(int)(videoInfo.Item3 * 0.5)}k";
                                 }
@@ -319,11 +318,11 @@ namespace WellaRex.ViewModels
                             }
                             else if (ClarityFirst)
                             {
-                                if (resolutionSet == "320x240")
+                                if (Resolution == "320x240")
                                 {
                                     bitRateSet = $"-b:v {(int)(videoInfo.Item3 * 0.3)}k";
                                 }
-                                else if (resolutionSet == "480x320")
+                                else if (Resolution == "480x320")
                                 {
                                     bitRateSet = $"-b:v {(int)(videoInfo.Item3 * 0.5)}k";
                                 }
@@ -392,9 +391,10 @@ namespace WellaRex.ViewModels
                         {
                             IsProgressBarVisible = false;
                             Progress = 0;
-                            // Only when every file failed is the error prompt shown and the dialog
-                            // kept open. A partial failure still counts as success.
-                            if (errorConvertCount == SourceName.Length)
+                            // Only when every file failed or the loop threw is the error prompt
+                            // shown and the dialog kept open. A partial failure still counts as
+                            // success.
+                            if (t.Exception != null || errorConvertCount == SourceName.Length)
                             {
                                 var promptWin = new PromptInfoWindow(LanguageHelper.GetValue("Key159"))
                                 {
@@ -499,7 +499,7 @@ namespace WellaRex.ViewModels
             }
             if (IsDirectorSource(source))
             {
-                TargetFolderName = new DirectoryInfo(source).Parent.FullName;
+                TargetFolderName = new DirectoryInfo(source).Parent?.FullName ?? source;
             }
         }
     }
