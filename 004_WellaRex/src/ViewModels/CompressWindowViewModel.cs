@@ -201,7 +201,7 @@ public class CompressWindowViewModel : ViewModelBase, IDialogResultable<string>
     private async void ShowPasswordDialog()
     {
         // tar, bz2, gz and xz take no password here, so the user only gets a notice.
-        if(this.SelectedCompressFormat.Name == "tar" || SelectedCompressFormat.Name == "bz2" || SelectedCompressFormat.Name == "gz" || SelectedCompressFormat.Name == "xz")
+        if(this.SelectedCompressFormat?.Name == "tar" || SelectedCompressFormat?.Name == "bz2" || SelectedCompressFormat?.Name == "gz" || SelectedCompressFormat?.Name == "xz")
         {
             new PromptInfoWindow(LanguageHelper.GetValue("Key144")) { Owner = Application.Current.MainWindow }.ShowDialog();
         }
@@ -284,7 +284,7 @@ public class CompressWindowViewModel : ViewModelBase, IDialogResultable<string>
         }
         else if (CustomCompress)
         {
-            AnalysisServices.SendDataBuriedPoint($"压缩格式-体积小（{SelectedCompressFormat.Name}）");
+            AnalysisServices.SendDataBuriedPoint($"压缩格式-体积小（{SelectedCompressFormat?.Name}）");
         }
         switch (CompressionLever)
         {
@@ -379,6 +379,19 @@ public class CompressWindowViewModel : ViewModelBase, IDialogResultable<string>
             try
             {
                 IsEnabled = false;
+                // Summed before Write, because the finished handler may delete the sources.
+                long length = 0;
+                foreach (var file in SourceName)
+                {
+                    if (File.Exists(file))
+                    {
+                        length += new FileInfo(file).Length;
+                    }
+                    else
+                    {
+                        length += FileInfoHelper.GetDirectoryLength(file);
+                    }
+                }
                 if (Write())
                 {
                     // The windows, the close action and the analytics run on the UI thread,
@@ -413,18 +426,6 @@ public class CompressWindowViewModel : ViewModelBase, IDialogResultable<string>
                         SetUseCount(++usecount);
                         if (SourceName.Length > 0)
                         {
-                            long length = 0;
-                            foreach (var file in SourceName)
-                            {
-                                if (File.Exists(file))
-                                {
-                                    length += new FileInfo(file).Length;
-                                }
-                                else
-                                {
-                                    length += FileInfoHelper.GetDirectoryLength(file);
-                                }
-                            }
                             SendFileSizeDataBuriedPoint(length);
                         }
                     });
@@ -544,8 +545,8 @@ public class CompressWindowViewModel : ViewModelBase, IDialogResultable<string>
             sc.CompressionMode = CompressionMode.Create;
             sc.CompressionMethod = CompressionMethod.Default;
             // CompressionLever is kept between 0 and 4 by the presets (0 for faster, 3 for
-            // lighter), and this line converts it by its numeric value.
-            sc.CompressionLevel = (CompressionLevel)this.CompressionLever;
+            // lighter), and this line maps it through leverDict.
+            sc.CompressionLevel = leverDict.TryGetValue(this.CompressionLever, out var level) ? level : (CompressionLevel)this.CompressionLever;
             sc.Compressing += Sc_Compressing;
             sc.CompressionFinished += Sc_CompressionFinished;
             string zipName = GetExporZipName(sc.ArchiveFormat);
@@ -588,6 +589,10 @@ public class CompressWindowViewModel : ViewModelBase, IDialogResultable<string>
             // also hides it.
             IsProgressBarVisible = false;
             ViewModelLocator.MainWindowViewModel.ClearProgress();
+            if (Directory.Exists(tempDir))
+            {
+                Directory.Delete(tempDir, true);
+            }
         }
     }
 
@@ -708,15 +713,18 @@ public class CompressWindowViewModel : ViewModelBase, IDialogResultable<string>
             if (IsFileSource(item))
             {
                 FileInfo fileInfo = new FileInfo(item);
-                fileInfo.CopyTo(tempPath + fileInfo.Name, true);
+                fileInfo.CopyTo(tempPath + fileInfo.Name, false);
             }
 
             if (IsDirectorSource(item))
             {
                 // The folder's contents land directly in the staging root, not in a subfolder
-                // named after it. Same-named entries from later sources overwrite earlier ones,
-                // because overwrite is true.
-                CopyDirectory(item, tempPath, true);
+                // named after it. A same-named entry from a later source makes the copy fail,
+                // because overwrite is false.
+                if (!CopyDirectory(item, tempPath, false))
+                {
+                    throw new IOException("Could not copy " + item);
+                }
             }
         }
         return true;
@@ -749,7 +757,7 @@ public class CompressWindowViewModel : ViewModelBase, IDialogResultable<string>
                     DirectoryInfo drinfo = new DirectoryInfo(drs);
                     if (!CopyDirectory(drs, DestinationPath + drinfo.Name, overwriteexisting))
                     {
-                        ret = false;
+                        return false;
                     }
                 }
             }
