@@ -157,6 +157,8 @@ namespace WellaRex.ViewModels
 
         private readonly object _lock = new object();
 
+        private int _running;
+
         private void OnStartUncompressCommand()
         {
             if (!string.IsNullOrEmpty(App.ExeAction))
@@ -211,6 +213,11 @@ namespace WellaRex.ViewModels
             else
             {
                 Monitor.Exit(_lock);
+            }
+
+            if (Interlocked.CompareExchange(ref _running, 1, 0) != 0)
+            {
+                return;
             }
 
             Task task = new Task(() =>
@@ -275,6 +282,8 @@ namespace WellaRex.ViewModels
                         {
                             MessengerInstance.Send(new AlertMessage() { Title = "错误", Message = ex.Message });
                         }
+
+                        Interlocked.Exchange(ref _running, 0);
                     }
 
                     // Runs after both success and failure, so the dialog is usable again.
@@ -497,14 +506,17 @@ namespace WellaRex.ViewModels
                     zip = new SevenZipExtractor(this.SourceFileName, this.Password);
                 }
 
-                foreach (ArchiveFileInfo info in zip.ArchiveFileData)
+                using (zip)
                 {
-                    if (info.Encrypted && string.IsNullOrWhiteSpace(this.Password))
+                    foreach (ArchiveFileInfo info in zip.ArchiveFileData)
                     {
-                        return false;
-                    }
+                        if (info.Encrypted && string.IsNullOrWhiteSpace(this.Password))
+                        {
+                            return false;
+                        }
 
-                    return zip.Check();
+                        return zip.Check();
+                    }
                 }
             }
             catch (Exception)
@@ -559,7 +571,7 @@ namespace WellaRex.ViewModels
         /// <summary>
         /// With open set to true the entries are extracted with progress; with false they are only
         /// tested. Returns false on the first RAR error, leaving earlier entries already written,
-        /// and null on any exception.
+        /// and on any exception shows an alert and returns null.
         /// </summary>
         private bool? OpenAsRar(bool open)
         {
@@ -608,12 +620,14 @@ namespace WellaRex.ViewModels
                         }
                     }
                 }
-                catch (IOException)
+                catch (IOException exception)
                 {
+                    MessengerInstance.Send(new AlertMessage() { Title = "错误", Message = exception.Message });
                     return null;
                 }
-                catch (Exception)
+                catch (Exception exception)
                 {
+                    MessengerInstance.Send(new AlertMessage() { Title = "错误", Message = exception.Message });
                     return null;
                 }
                 finally
