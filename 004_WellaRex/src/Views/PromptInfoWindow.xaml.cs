@@ -1,8 +1,8 @@
 /*
  * Shared, self-closing modal tip window. ShowTipInfo fills in the message, duration and callback,
- * starts a timer, then blocks in ShowDialog. When the timer fires, the window fades out and
- * closes. It then clears the shared instance so the next access builds a new window, and only
- * after that runs the callback.
+ * starts a timer, then blocks in ShowDialog. When the timer fires, the window fades out, closes
+ * and then runs the callback. Closing, by the timer or by hand, clears the shared instance so the
+ * next access builds a new window.
  */
 using WellaRex.Common.Helper;
 using WellaRex.Utils;
@@ -38,6 +38,7 @@ namespace WellaRex.Views
         private PromptInfoWindow()
         {
             InitializeComponent();
+            Closed += (s, e) => { if (instance == this) instance = null; };
         }
 
         public void ShowTipInfo(string message, int second = 2, Action action = null)
@@ -74,10 +75,8 @@ namespace WellaRex.Views
             var animationDoubleOut = new DoubleAnimation(1, 0, new Duration(TimeSpan.FromSeconds(0.5)));
             animationDoubleOut.Completed += (a, b) =>
              {
-                 Instance?.Close();
-                 // A closed window cannot be shown again, so the next Instance access must create
-                 // a new one.
-                 Instance = null;
+                 // This tip's own window closes, not one shown after it was closed by hand.
+                 Close();
                  TimerOverAction?.Invoke();
              };
             BeginAnimation(OpacityProperty, animationDoubleOut);
