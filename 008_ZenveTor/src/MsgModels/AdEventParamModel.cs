@@ -1,13 +1,13 @@
 namespace ZenveTor.MsgModels
 {
     /// <summary>
-    /// Getter-only with no constructor, so every property is always null.
+    /// Settable properties describing an ad event.
     /// </summary>
     public class AdEventParamModel
     {
-        public string ADPlatform { get; }
-        public string ADType { get; }
-        public string ADStatus { get; }
-        public string ADSource { get; }
+        public string ADPlatform { get; set; }
+        public string ADType { get; set; }
+        public string ADStatus { get; set; }
+        public string ADSource { get; set; }
     }
 }
