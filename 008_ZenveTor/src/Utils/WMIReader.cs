@@ -28,27 +28,28 @@ namespace ZenveTor.Utils
                 wmiQuery = "Select " + wmiObjProperty + " FROM " + wmiObjName + " where " + condition;
             }
 
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(wmiScope, wmiQuery);
-            ManagementObjectCollection collection = searcher.Get();
-
-            T result = default(T);
-
-            foreach (ManagementBaseObject obj in collection)
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(wmiScope, wmiQuery))
+            using (ManagementObjectCollection collection = searcher.Get())
             {
-                object o = obj[wmiObjProperty];
+                T result = default(T);
 
-                if (o != null)
-                {//.存在才转换
-                    result = (T)o;
+                foreach (ManagementBaseObject obj in collection)
+                {
+                    using (obj)
+                    {
+                        object o = obj[wmiObjProperty];
 
-                    
-                    obj.Dispose();//释放资源
+                        if (o != null)
+                        {//.存在才转换
+                            result = (T)o;
 
-                    return result;
+                            return result;
+                        }
+                    }
                 }
-            }
 
-            return result;
+                return result;
+            }
         }
     }
 }
