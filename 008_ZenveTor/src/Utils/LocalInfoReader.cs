@@ -115,27 +115,30 @@ namespace ZenveTor.Utils
 
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(wmiScope, wmiQuery);
-                ManagementObjectCollection collection = searcher.Get();
-
-                T result = default(T);
-
-                foreach (ManagementObject obj in collection)
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(wmiScope, wmiQuery))
+                using (ManagementObjectCollection collection = searcher.Get())
                 {
-                    object o = obj[wmiObjProperty];
+                    T result = default(T);
 
-                    if (o != null)
-                    {//.存在才转换
-                        // The cast unboxes, so T must match the WMI type exactly, e.g. ulong for
-                        // TotalPhysicalMemory and uint for screen sizes.
-                        result = (T)o;
-                        obj.Dispose();
+                    foreach (ManagementObject obj in collection)
+                    {
+                        using (obj)
+                        {
+                            object o = obj[wmiObjProperty];
 
-                        return result;
+                            if (o != null)
+                            {//.存在才转换
+                                // The cast unboxes, so T must match the WMI type exactly, e.g. ulong for
+                                // TotalPhysicalMemory and uint for screen sizes.
+                                result = (T)o;
+
+                                return result;
+                            }
+                        }
                     }
-                }
 
-                return result;
+                    return result;
+                }
             }
             catch (ManagementException)
             {
