@@ -631,11 +631,11 @@ namespace WellaRex.UpgradeVersion.Models
         /// </summary>
         public static string ExtractCurrencySymbol(string input)
         {
-            // Returns the first character that is neither a digit nor a dot. So "¥12.50" gives
-            // "¥", "12.50 €" gives a space, and "US$5" gives "U".
+            // Returns the first character that is not a digit, dot, comma or whitespace. So
+            // "¥12.50" gives "¥", "12,50 €" gives "€", and "US$5" gives "U".
             try
             {
-                Match match = Regex.Match(input, @"[^\d.]");
+                Match match = Regex.Match(input, @"[^\d.,\s]");
                 if (match.Success)
                 {
                     return match.Value;
