@@ -109,6 +109,7 @@ namespace WellaRex.View
             {
                 timer.Tick -= TimerTick;
                 timer.Stop();
+                timer = null;
             }
             DoubleAnimation doubleAnimation = new DoubleAnimation()
             {
@@ -173,8 +174,8 @@ namespace WellaRex.View
         protected override void OnMouseLeave(MouseEventArgs e)
         {
             base.OnMouseLeave(e);
-            // Before the slide-in completes the timer is null, so leaving does nothing. After Stop
-            // has unhooked Tick, restarting it triggers nothing.
+            // Before the slide-in completes, and after Stop, the timer is null, so leaving does
+            // nothing.
             timer?.Start();
         }
 
