@@ -27,6 +27,7 @@ namespace WellaRex.View
     public partial class SatisfactionPopupWindow : Window
     {
         DispatcherTimer timer;
+        bool closing;
         public Action CloseApp;
 
         /// <summary>
@@ -71,7 +72,8 @@ namespace WellaRex.View
             };
             doubleAnimation.Completed += (a, b) =>
             {
-                StartCloseTimer();
+                if (!closing)
+                    StartCloseTimer();
             };
             this.BeginAnimation(Window.LeftProperty, doubleAnimation, HandoffBehavior.Compose);
         }
@@ -104,6 +106,7 @@ namespace WellaRex.View
         /// </summary>
         private void Stop(bool flag = true)
         {
+            closing = true;
             // The timer is null if closing starts before the slide-in has completed.
             if (timer != null)
             {
