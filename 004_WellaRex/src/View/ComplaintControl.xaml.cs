@@ -54,7 +54,7 @@ namespace WellaRex.View
             keyValuePairs.Add("systemType", "windows");
             keyValuePairs.Add("appName", tbAppName.Text);
             // When no image has been chosen, the list holds a single null entry.
-            if (await ComplaintHelper.ComplaintAsync(keyValuePairs, new List<string>() { imageSelector.Uri?.AbsolutePath }))
+            if (await ComplaintHelper.ComplaintAsync(keyValuePairs, new List<string>() { imageSelector.Uri?.LocalPath }))
             {
                 // tbAppName is not cleared, so the app name stays for the next complaint.
                 tbComplaintDetail.Text = "";
