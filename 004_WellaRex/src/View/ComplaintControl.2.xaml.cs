@@ -75,7 +75,7 @@ public partial class ComplaintControl : UserControl
         };
 
         // When no image was picked, Uri is null and the list holds one null entry.
-        if (await ComplaintHelper.ComplaintAsync(keyValues, new List<string>() { imageSelector.Uri?.AbsolutePath }))
+        if (await ComplaintHelper.ComplaintAsync(keyValues, new List<string>() { imageSelector.Uri?.LocalPath }))
         {
             tbComplaintDetail.Text = "";
             tbOrderNo.Text = "";
