@@ -1290,11 +1290,10 @@ namespace WellaRex.ViewModel
                 {
                     case "compress":
                     case "win10_compress":
-                        // Reads the access rules of the first file's folder. If inheritance is
-                        // blocked there, an insufficient-permissions tip appears and compression
-                        // stops before the window is hidden.
-                        var security = new DirectorySecurity(Path.GetDirectoryName(files.First()), AccessControlSections.Access);
-                        if (security.AreAccessRulesProtected)
+                        // Tries to create a file in the first file's folder. If that fails, an
+                        // insufficient-permissions tip appears and compression stops before the
+                        // window is hidden.
+                        if (!IsDirectoryWritable(Path.GetDirectoryName(files.First())))
                         {
                             PromptInfoWindow.Instance.ShowTipInfo(LanguageHelper.GetValue("InsufficientPermissions"));
                             return;
@@ -1470,6 +1469,25 @@ namespace WellaRex.ViewModel
                 }
             }
 
+        }
+
+        private static bool IsDirectoryWritable(string directory)
+        {
+            try
+            {
+                using (File.Create(Path.Combine(directory, Path.GetRandomFileName()), 1, FileOptions.DeleteOnClose))
+                {
+                }
+                return true;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
         }
 
         public void UpadteShowToRate()
