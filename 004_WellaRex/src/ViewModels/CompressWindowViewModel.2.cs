@@ -85,7 +85,6 @@ namespace WellaRex.ViewModels
             get { return exportCustomPath; }
             set
             {
-                exportCustomPath = value;
                 Set(ref exportCustomPath, value, true);
             }
         }
@@ -513,9 +512,8 @@ namespace WellaRex.ViewModels
                 compressor.ArchiveFormat = GetFormat();
                 compressor.CompressionMode = CompressionMode.Create;
                 compressor.CompressionMethod = CompressionMethod.Deflate;
-                // The stored level is cast straight to the SevenZipSharp enum, so it maps to the
-                // enum member with the same number.
-                compressor.CompressionLevel = (CompressionLevel)CompressionLever;
+                // The stored level is mapped to the SevenZipSharp enum through leverDict.
+                compressor.CompressionLevel = leverDict.TryGetValue(CompressionLever, out var level) ? level : (CompressionLevel)CompressionLever;
                 compressor.Compressing += Sc_Compressing;
                 compressor.CompressionFinished += Sc_CompressionFinished;
                 string fileName = GetExporZipName();
@@ -555,6 +553,10 @@ namespace WellaRex.ViewModels
                 // is left showing partial progress.
                 IsProgressBarVisible = false;
                 ViewModelLocator.MainWindowViewModel.ClearProgress();
+                if (Directory.Exists(tempDir))
+                {
+                    Directory.Delete(tempDir, true);
+                }
             }
         }
 
@@ -681,19 +683,19 @@ namespace WellaRex.ViewModels
             {
                 Directory.CreateDirectory(tempPath);
             }
-            // Files are copied flat by name with overwrite on, so when two selected files share a
-            // name, only the later one remains. For a selected folder, its contents, not the
+            // Files are copied flat by name with overwrite off, so when two selected sources
+            // hold the same name the copy fails. For a selected folder, its contents, not the
             // folder itself, are copied into the working folder root.
             foreach (var path in SourceName)
             {
                 if (IsFileSource(path))
                 {
                     FileInfo fileInfo1 = new FileInfo(path);
-                    fileInfo1.CopyTo(tempPath + fileInfo1.Name, true);
+                    fileInfo1.CopyTo(tempPath + fileInfo1.Name, false);
                 }
-                if (IsDirectorSource(path))
+                if (IsDirectorSource(path) && !CopyDirectory(path, tempPath, false))
                 {
-                    CopyDirectory(path, tempPath, true);
+                    throw new IOException("Could not copy " + path);
                 }
             }
             return true;
@@ -726,7 +728,7 @@ namespace WellaRex.ViewModels
                     {
                         DirectoryInfo drinfo = new DirectoryInfo(drs);
                         if (CopyDirectory(drs, DestinationPath + drinfo.Name, overwriteexisting) == false)
-                            ret = false;
+                            return false;
                     }
                 }
                 ret = true;
