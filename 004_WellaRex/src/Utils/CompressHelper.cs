@@ -126,9 +126,9 @@ namespace WellaRex.Utils
             }
             catch (Exception ex)
             {
-                // Any failure while preparing the window is shown as a message box: the localized
-                // text is the message and the exception message is the caption.
-                MessageBox.Show(LanguageHelper.GetValue("Key136"), ex.Message);
+                // Any failure while preparing the window is shown as a message box: the exception
+                // message is the text and the localized text is the caption.
+                MessageBox.Show(ex.Message, LanguageHelper.GetValue("Key136"));
             }
         }
     }
