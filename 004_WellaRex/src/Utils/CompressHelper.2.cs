@@ -116,9 +116,9 @@ namespace WellaRex.Utils
             }
             catch (Exception ex)
             {
-                // The localized text is the message body and the exception text becomes the
+                // The exception text is the message body and the localized text becomes the
                 // caption.
-                System.Windows.MessageBox.Show(WellaRex.Common.Helper.LanguageHelper.GetValue("Key136"), ex.Message);
+                System.Windows.MessageBox.Show(ex.Message, WellaRex.Common.Helper.LanguageHelper.GetValue("Key136"));
             }
         }
 
