@@ -132,9 +132,12 @@ namespace WellaRex.ViewModel
             SwitchToThisWindow(GetDesktopWindow(), true);
             IsLoading = true;
             UserConfigureHelper.SetRegistryKey("achive_language", SelectArchiveLanguage.Code);
-            ArchiveFile = new ArchiveFile { FilePath = FilePath, CodePage = SelectArchiveLanguage.Code };
-            await SevenZip.TryLoadArchiveItems(ArchiveFile, InputPassword);
-            ArchiveItems = ArchiveFile.ArchiveItems;
+            var archive = new ArchiveFile { FilePath = FilePath, CodePage = SelectArchiveLanguage.Code };
+            ArchiveFile = archive;
+            await SevenZip.TryLoadArchiveItems(archive, InputPassword);
+            if (archive != ArchiveFile)
+                return;
+            ArchiveItems = archive.ArchiveItems;
             IsLoading = false;
         }
 
@@ -144,9 +147,12 @@ namespace WellaRex.ViewModel
         public async override void Loaded(object sender, RoutedEventArgs e)
         {
             base.Loaded(sender, e);
-            ArchiveFile = new ArchiveFile { FilePath = FilePath, CodePage = UserConfigureHelper.GetRegistryKeyValue("achive_language")?.ToString() };
-            await SevenZip.TryLoadArchiveItems(ArchiveFile, InputPassword);
-            ArchiveItems = ArchiveFile.ArchiveItems;
+            var archive = new ArchiveFile { FilePath = FilePath, CodePage = UserConfigureHelper.GetRegistryKeyValue("achive_language")?.ToString() };
+            ArchiveFile = archive;
+            await SevenZip.TryLoadArchiveItems(archive, InputPassword);
+            if (archive != ArchiveFile)
+                return;
+            ArchiveItems = archive.ArchiveItems;
             IsLoading = false;
         }
 
