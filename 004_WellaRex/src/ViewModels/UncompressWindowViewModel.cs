@@ -62,6 +62,8 @@ public class UncompressWindowViewModel : ViewModelBase, IDialogResultable<string
 
     private readonly object objLock = new object();
 
+    private int _running;
+
     public UncompressWindowViewModel()
     {
         IsEnabled = true;
@@ -575,8 +577,7 @@ public class UncompressWindowViewModel : ViewModelBase, IDialogResultable<string
             }
             else
             {
-                SevenZipExtractor sevenZipExtractor = null;
-                sevenZipExtractor = ((!string.IsNullOrWhiteSpace(Password)) ? new SevenZipExtractor(directory.SourcePackagePath, Password) : new SevenZipExtractor(directory.SourcePackagePath));
+                using SevenZipExtractor sevenZipExtractor = ((!string.IsNullOrWhiteSpace(Password)) ? new SevenZipExtractor(directory.SourcePackagePath, Password) : new SevenZipExtractor(directory.SourcePackagePath));
                 if (!Directory.Exists(Path.GetDirectoryName(targetFile)))
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(targetFile));
@@ -602,7 +603,11 @@ public class UncompressWindowViewModel : ViewModelBase, IDialogResultable<string
     private void DoUncompress()
     {
         // Runs off the UI thread. Windows and statistics for completion go through the Dispatcher
-        // in DoShowInExplorer.
+        // in DoShowInExplorer. A start while a run is going is ignored.
+        if (System.Threading.Interlocked.CompareExchange(ref _running, 1, 0) != 0)
+        {
+            return;
+        }
         Task.Run(delegate
         {
             IsEnabled = false;
@@ -669,6 +674,10 @@ public class UncompressWindowViewModel : ViewModelBase, IDialogResultable<string
                     Title = LanguageHelper.GetValue("Key136"),
                     Message = ex.Message
                 });
+            }
+            finally
+            {
+                System.Threading.Interlocked.Exchange(ref _running, 0);
             }
         });
     }
@@ -1094,12 +1103,13 @@ public class UncompressWindowViewModel : ViewModelBase, IDialogResultable<string
             }
             return true;
         }
-        catch (IOException)
+        catch (Exception ex)
         {
-            return false;
-        }
-        catch (Exception)
-        {
+            MessengerInstance.Send(new AlertMessage
+            {
+                Title = LanguageHelper.GetValue("Key136"),
+                Message = ex.Message
+            });
             return false;
         }
         finally
