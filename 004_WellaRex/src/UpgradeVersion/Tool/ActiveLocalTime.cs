@@ -10,7 +10,7 @@ namespace WellaRex.UpgradeVersion.Tool
     public class ActiveLocalTime
     {
         /// <summary>
-        /// Returns the LocatInternet.IsInternationalArea() result, and any exception thrown in the
+        /// Returns the RegionCheck.IsInternationalArea() result, and any exception thrown in the
         /// block yields false.
         /// </summary>
         public static bool IsInternation()
@@ -19,7 +19,7 @@ namespace WellaRex.UpgradeVersion.Tool
             {
                 var rl = RegionInfo.CurrentRegion;
                 var ctry = rl.TwoLetterISORegionName;
-                if (LocatInternet.IsInternationalArea())
+                if (RegionCheck.IsInternationalArea())
                 {
                     return true;
                 }

@@ -7,7 +7,7 @@ using System.Globalization;
 
 namespace WellaRex.Common.Helper
 {
-    public static class LocatInternet
+    public static class RegionCheck
     {
         /// <summary>
         /// 是否国际区域
