@@ -3,7 +3,6 @@
  */
 using WellaRex.Common.Helper;
 using System;
-using System.Globalization;
 
 namespace WellaRex.UpgradeVersion.Tool
 {
@@ -17,8 +16,6 @@ namespace WellaRex.UpgradeVersion.Tool
         {
             try
             {
-                var rl = RegionInfo.CurrentRegion;
-                var ctry = rl.TwoLetterISORegionName;
                 if (RegionCheck.IsInternationalArea())
                 {
                     return true;
