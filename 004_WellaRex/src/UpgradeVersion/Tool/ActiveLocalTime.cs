@@ -12,7 +12,7 @@ namespace WellaRex.UpgradeVersion.Tool
         /// Returns the RegionCheck.IsInternationalArea() result, and any exception thrown in the
         /// block yields false.
         /// </summary>
-        public static bool IsInternation()
+        public static bool IsInternational()
         {
             try
             {
