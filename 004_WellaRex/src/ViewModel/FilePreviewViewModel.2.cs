@@ -566,7 +566,7 @@ namespace WellaRex.ViewModel
         /// <summary>
         /// 国/国际化区域显示设置
         /// </summary>
-        public bool RegionName => !UpgradeVersion.Tool.ActiveLocalTime.IsInternational();
+        public bool RegionName => !UpgradeVersion.Tool.SafeRegionCheck.IsInternational();
 
         /// <summary>
         /// True outside the UWP environment; inside it, true only when the first purchase entry is

@@ -6,7 +6,7 @@ using System;
 
 namespace WellaRex.UpgradeVersion.Tool
 {
-    public class ActiveLocalTime
+    public class SafeRegionCheck
     {
         /// <summary>
         /// Returns the RegionCheck.IsInternationalArea() result, and any exception thrown in the
