@@ -823,7 +823,7 @@ namespace WellaRex.UpgradeVersion.Models
                             if (AppInfo.Current.IsMircRussia)
                             {
                                 //挽留VIP的弹框
-                                Torlavex.AppBase.AppManager.Current.Payment.OpenCustomGoodsWindow<MicRetainPopupWindow, MircRetainPopupWindowViewModel>(Application.Current.MainWindow);
+                                Torlavex.AppBase.AppManager.Current.Payment.OpenCustomGoodsWindow<MicRetainPopupWindow, MicRetainPopupWindowViewModel>(Application.Current.MainWindow);
                             }
                             else
                             {

@@ -4,7 +4,7 @@
  */
 namespace WellaRex.ViewModel
 {
-    public class MircRetainPopupWindowViewModel : MicNewVIPRetainViewModel
+    public class MicRetainPopupWindowViewModel : MicNewVIPRetainViewModel
     {
     }
 }
