@@ -22,7 +22,7 @@ using Newtonsoft.Json;
 
 namespace WellaRex.UpgradeVersion
 {
-    public class TorlaVexNewHelp
+    public class TorlaVexEventReport
     {
         /// <summary>
         /// Sends the event with an empty parameter set. Every exception is swallowed, so a
@@ -95,7 +95,7 @@ namespace WellaRex.UpgradeVersion
             }
             else
             {
-                TorlaVexNewHelp.SendCustomReport(eventName);
+                TorlaVexEventReport.SendCustomReport(eventName);
 
                 if (window == null)
                 {

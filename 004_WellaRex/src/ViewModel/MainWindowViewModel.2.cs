@@ -851,28 +851,28 @@ namespace WellaRex.ViewModel
                     eventName = "e_pdf_cp";
                     EventBuiredReport.SendToZenveTor.ReportCompletionRate(eventName, "pdf_cp_select", requestId, WellaRex.Help.SettingService.Instance.IsVip);
                     EventBuiredReport.SendToZenveTor.ReportUsageCount("home_pdf_cp", WellaRex.Help.SettingService.Instance.IsVip);
-                    TorlaVexNewHelp.SendCustomReport("pdf_compress");
+                    TorlaVexEventReport.SendCustomReport("pdf_compress");
                     break;
                 case FunctionType.WordCompress:
                     UserAccountHelper.PurchaseSource = "word_compress";
                     eventName = "e_word_cp";
                     EventBuiredReport.SendToZenveTor.ReportCompletionRate(eventName, "word_cp_select", requestId, WellaRex.Help.SettingService.Instance.IsVip);
                     EventBuiredReport.SendToZenveTor.ReportUsageCount("home_word_cp", WellaRex.Help.SettingService.Instance.IsVip);
-                    TorlaVexNewHelp.SendCustomReport("word_compress");
+                    TorlaVexEventReport.SendCustomReport("word_compress");
                     break;
                 case FunctionType.PptCompress:
                     UserAccountHelper.PurchaseSource = "ppt_compress";
                     eventName = "e_ppt_cp";
                     EventBuiredReport.SendToZenveTor.ReportCompletionRate(eventName, "ppt_cp_select", requestId, WellaRex.Help.SettingService.Instance.IsVip);
                     EventBuiredReport.SendToZenveTor.ReportUsageCount("home_ppt_cp", WellaRex.Help.SettingService.Instance.IsVip);
-                    TorlaVexNewHelp.SendCustomReport("ppt_compress");
+                    TorlaVexEventReport.SendCustomReport("ppt_compress");
                     break;
                 case FunctionType.FileWordPptCompress:
                     UserAccountHelper.PurchaseSource = "fileWordPpt_compress";
                     eventName = "e_WordPpt_cp";
                     EventBuiredReport.SendToZenveTor.ReportCompletionRate(eventName, "WordPpt_cp_select", requestId, WellaRex.Help.SettingService.Instance.IsVip);
                     EventBuiredReport.SendToZenveTor.ReportUsageCount("home_WordPpt_cp", WellaRex.Help.SettingService.Instance.IsVip);
-                    TorlaVexNewHelp.SendCustomReport("wordPpt_compress");
+                    TorlaVexEventReport.SendCustomReport("wordPpt_compress");
                     break;
             }
 
