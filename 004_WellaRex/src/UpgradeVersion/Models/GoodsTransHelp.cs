@@ -681,11 +681,11 @@ namespace WellaRex.UpgradeVersion.Models
         /// <summary>
         /// 计算折扣
         /// </summary>
-        /// <param name="googdsInfo"></param>
+        /// <param name="goodsInfo"></param>
         /// <param name="baseItem"></param>
         /// <param name="purchaseItem"></param>
         /// <returns></returns>
-        public static PurchaseItem ChangeMircSoftPriceItemPrice(Torlavex.Models.App.ProductInfo googdsInfo, Torlavex.Models.App.ProductInfo baseItem, PurchaseItem purchaseItem)
+        public static PurchaseItem ChangeMircSoftPriceItemPrice(Torlavex.Models.App.ProductInfo goodsInfo, Torlavex.Models.App.ProductInfo baseItem, PurchaseItem purchaseItem)
         {
             // Sets OriginalPrice, TagText and IsShowTag on purchaseItem in place and returns the
             // same object; on any exception the item comes back as it stood.
@@ -701,16 +701,16 @@ namespace WellaRex.UpgradeVersion.Models
                         // The discount is 1 − Price/OrgPrice, rounded to two places with
                         // Math.Round's default to-even midpoint rule. Price 60 and OrgPrice 100
                         // give 0.4, and the tag reads "-40%".
-                        var value1 = (double)(googdsInfo.Price / googdsInfo.OrgPrice);
+                        var value1 = (double)(goodsInfo.Price / goodsInfo.OrgPrice);
                         var value_v1 = 1 - value1;
                         double squareResult = Math.Round(value_v1, 2);
                         string text = string.Format("-{0}%", squareResult * 100);
                         // The tag and crossed-out price are written only when the original price
                         // is non-zero and above the current price. An undiscounted product keeps
                         // whatever OriginalPrice and TagText it already had.
-                        if (googdsInfo.OrgPrice != 0 && googdsInfo.OrgPrice > googdsInfo.Price)
+                        if (goodsInfo.OrgPrice != 0 && goodsInfo.OrgPrice > goodsInfo.Price)
                         {
-                            purchaseItem.OriginalPrice = string.Format("{0}{1}", googdsInfo.Symbol, googdsInfo.OrgPrice);
+                            purchaseItem.OriginalPrice = string.Format("{0}{1}", goodsInfo.Symbol, goodsInfo.OrgPrice);
                             purchaseItem.TagText = text;
                             purchaseItem.IsShowTag = true;
                         }
@@ -723,12 +723,12 @@ namespace WellaRex.UpgradeVersion.Models
                         var basePrice_v1 = baseItem.Price;
                         var symbol_v1 = baseItem.Symbol;
                         var lastText = string.Empty;
-                        if (googdsInfo.PurchaseLength == 12)
+                        if (goodsInfo.PurchaseLength == 12)
                         {
                             //折扣价格=年价格（4月价格）
                             var discountPrice = basePrice_v1 * 4;
                             var discountPrice_v1 = (basePrice_v1 * 4).ToString();
-                            var goodsPrice = googdsInfo.Price;
+                            var goodsPrice = goodsInfo.Price;
                             var operatorValue = (double)(goodsPrice / discountPrice);
                             var value_v1 = 1 - operatorValue;
                             double squareResult = Math.Round(value_v1, 2);
@@ -745,12 +745,12 @@ namespace WellaRex.UpgradeVersion.Models
                             }
                             return purchaseItem;
                         }
-                        else if (googdsInfo.PurchaseLength == 13)
+                        else if (goodsInfo.PurchaseLength == 13)
                         {
                             //永久折扣价格=8*月价格
                             var discountPrice = basePrice_v1 * 8;
                             var discountPrice_v1 = (basePrice_v1 * 8).ToString();
-                            var goodsPrice = googdsInfo.Price;
+                            var goodsPrice = goodsInfo.Price;
                             var operatorValue = (double)(goodsPrice / discountPrice);
                             var value_v1 = 1 - operatorValue;
                             double squareResult = Math.Round(value_v1, 2);
@@ -779,13 +779,13 @@ namespace WellaRex.UpgradeVersion.Models
                 {
                     // Other platforms use the same OrgPrice rule as the Russia variant: Price 45
                     // with OrgPrice 90 gives "-50%".
-                    var value1 = (double)(googdsInfo.Price / googdsInfo.OrgPrice);
+                    var value1 = (double)(goodsInfo.Price / goodsInfo.OrgPrice);
                     var value_v1 = 1 - value1;
                     double squareResult = Math.Round(value_v1, 2);
                     string text = string.Format("-{0}%", squareResult * 100);
-                    if (googdsInfo.OrgPrice != 0 && googdsInfo.OrgPrice > googdsInfo.Price)
+                    if (goodsInfo.OrgPrice != 0 && goodsInfo.OrgPrice > goodsInfo.Price)
                     {
-                        purchaseItem.OriginalPrice = string.Format("{0}{1}", googdsInfo.Symbol, googdsInfo.OrgPrice);
+                        purchaseItem.OriginalPrice = string.Format("{0}{1}", goodsInfo.Symbol, goodsInfo.OrgPrice);
                         purchaseItem.TagText = text;
                         purchaseItem.IsShowTag = true;
                     }
