@@ -719,7 +719,7 @@ namespace WellaRex.UpgradeVersion.Models
                     {
                         // Here the reference price is a multiple of the monthly base product's
                         // price, shown with the base product's symbol.
-                        var String1 = string.Empty;
+                        var originalPriceText = string.Empty;
                         var basePrice_v1 = baseItem.Price;
                         var symbol_v1 = baseItem.Symbol;
                         var lastText = string.Empty;
@@ -733,13 +733,13 @@ namespace WellaRex.UpgradeVersion.Models
                             var value_v1 = 1 - operatorValue;
                             double squareResult = Math.Round(value_v1, 2);
                             lastText = string.Format("-{0}%", squareResult * 100);
-                            String1 = symbol_v1 + discountPrice_v1;
-                            // String1 always holds at least the number text, so the outcome rests
+                            originalPriceText = symbol_v1 + discountPrice_v1;
+                            // originalPriceText always holds at least the number text, so the outcome rests
                             // on the reference exceeding the price; a yearly price at or above
                             // four months gets no tag.
-                            if (!String.IsNullOrEmpty(String1) && discountPrice > goodsPrice)
+                            if (!String.IsNullOrEmpty(originalPriceText) && discountPrice > goodsPrice)
                             {
-                                purchaseItem.OriginalPrice = String1;
+                                purchaseItem.OriginalPrice = originalPriceText;
                                 purchaseItem.TagText = lastText;
                                 purchaseItem.IsShowTag = true;
                             }
@@ -755,12 +755,12 @@ namespace WellaRex.UpgradeVersion.Models
                             var value_v1 = 1 - operatorValue;
                             double squareResult = Math.Round(value_v1, 2);
                             lastText = string.Format("-{0}%", squareResult * 100);
-                            String1 = symbol_v1 + discountPrice_v1;
+                            originalPriceText = symbol_v1 + discountPrice_v1;
                             // A lifetime price at or above eight monthly prices leaves the item
                             // untagged.
-                            if (!String.IsNullOrEmpty(String1) && discountPrice > goodsPrice)
+                            if (!String.IsNullOrEmpty(originalPriceText) && discountPrice > goodsPrice)
                             {
-                                purchaseItem.OriginalPrice = String1;
+                                purchaseItem.OriginalPrice = originalPriceText;
                                 purchaseItem.TagText = lastText;
                                 purchaseItem.IsShowTag = true;
                             }
