@@ -701,8 +701,8 @@ namespace WellaRex.UpgradeVersion.Models
                         // The discount is 1 − Price/OrgPrice, rounded to two places with
                         // Math.Round's default to-even midpoint rule. Price 60 and OrgPrice 100
                         // give 0.4, and the tag reads "-40%".
-                        var value1 = (double)(goodsInfo.Price / goodsInfo.OrgPrice);
-                        var value_v1 = 1 - value1;
+                        var priceRatio = (double)(goodsInfo.Price / goodsInfo.OrgPrice);
+                        var value_v1 = 1 - priceRatio;
                         double squareResult = Math.Round(value_v1, 2);
                         string text = string.Format("-{0}%", squareResult * 100);
                         // The tag and crossed-out price are written only when the original price
@@ -779,8 +779,8 @@ namespace WellaRex.UpgradeVersion.Models
                 {
                     // Other platforms use the same OrgPrice rule as the Russia variant: Price 45
                     // with OrgPrice 90 gives "-50%".
-                    var value1 = (double)(goodsInfo.Price / goodsInfo.OrgPrice);
-                    var value_v1 = 1 - value1;
+                    var priceRatio = (double)(goodsInfo.Price / goodsInfo.OrgPrice);
+                    var value_v1 = 1 - priceRatio;
                     double squareResult = Math.Round(value_v1, 2);
                     string text = string.Format("-{0}%", squareResult * 100);
                     if (goodsInfo.OrgPrice != 0 && goodsInfo.OrgPrice > goodsInfo.Price)
