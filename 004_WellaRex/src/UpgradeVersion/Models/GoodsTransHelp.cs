@@ -702,8 +702,8 @@ namespace WellaRex.UpgradeVersion.Models
                         // Math.Round's default to-even midpoint rule. Price 60 and OrgPrice 100
                         // give 0.4, and the tag reads "-40%".
                         var priceRatio = (double)(goodsInfo.Price / goodsInfo.OrgPrice);
-                        var value_v1 = 1 - priceRatio;
-                        double squareResult = Math.Round(value_v1, 2);
+                        var discount = 1 - priceRatio;
+                        double squareResult = Math.Round(discount, 2);
                         string text = string.Format("-{0}%", squareResult * 100);
                         // The tag and crossed-out price are written only when the original price
                         // is non-zero and above the current price. An undiscounted product keeps
@@ -730,8 +730,8 @@ namespace WellaRex.UpgradeVersion.Models
                             var discountPrice_v1 = (basePrice_v1 * 4).ToString();
                             var goodsPrice = goodsInfo.Price;
                             var operatorValue = (double)(goodsPrice / discountPrice);
-                            var value_v1 = 1 - operatorValue;
-                            double squareResult = Math.Round(value_v1, 2);
+                            var discount = 1 - operatorValue;
+                            double squareResult = Math.Round(discount, 2);
                             lastText = string.Format("-{0}%", squareResult * 100);
                             originalPriceText = symbol_v1 + discountPrice_v1;
                             // originalPriceText always holds at least the number text, so the outcome rests
@@ -752,8 +752,8 @@ namespace WellaRex.UpgradeVersion.Models
                             var discountPrice_v1 = (basePrice_v1 * 8).ToString();
                             var goodsPrice = goodsInfo.Price;
                             var operatorValue = (double)(goodsPrice / discountPrice);
-                            var value_v1 = 1 - operatorValue;
-                            double squareResult = Math.Round(value_v1, 2);
+                            var discount = 1 - operatorValue;
+                            double squareResult = Math.Round(discount, 2);
                             lastText = string.Format("-{0}%", squareResult * 100);
                             originalPriceText = symbol_v1 + discountPrice_v1;
                             // A lifetime price at or above eight monthly prices leaves the item
@@ -780,8 +780,8 @@ namespace WellaRex.UpgradeVersion.Models
                     // Other platforms use the same OrgPrice rule as the Russia variant: Price 45
                     // with OrgPrice 90 gives "-50%".
                     var priceRatio = (double)(goodsInfo.Price / goodsInfo.OrgPrice);
-                    var value_v1 = 1 - priceRatio;
-                    double squareResult = Math.Round(value_v1, 2);
+                    var discount = 1 - priceRatio;
+                    double squareResult = Math.Round(discount, 2);
                     string text = string.Format("-{0}%", squareResult * 100);
                     if (goodsInfo.OrgPrice != 0 && goodsInfo.OrgPrice > goodsInfo.Price)
                     {
