@@ -703,8 +703,8 @@ namespace WellaRex.UpgradeVersion.Models
                         // give 0.4, and the tag reads "-40%".
                         var priceRatio = (double)(goodsInfo.Price / goodsInfo.OrgPrice);
                         var discount = 1 - priceRatio;
-                        double squareResult = Math.Round(discount, 2);
-                        string text = string.Format("-{0}%", squareResult * 100);
+                        double roundedDiscount = Math.Round(discount, 2);
+                        string text = string.Format("-{0}%", roundedDiscount * 100);
                         // The tag and crossed-out price are written only when the original price
                         // is non-zero and above the current price. An undiscounted product keeps
                         // whatever OriginalPrice and TagText it already had.
@@ -731,8 +731,8 @@ namespace WellaRex.UpgradeVersion.Models
                             var goodsPrice = goodsInfo.Price;
                             var operatorValue = (double)(goodsPrice / discountPrice);
                             var discount = 1 - operatorValue;
-                            double squareResult = Math.Round(discount, 2);
-                            lastText = string.Format("-{0}%", squareResult * 100);
+                            double roundedDiscount = Math.Round(discount, 2);
+                            lastText = string.Format("-{0}%", roundedDiscount * 100);
                             originalPriceText = symbol_v1 + discountPrice_v1;
                             // originalPriceText always holds at least the number text, so the outcome rests
                             // on the reference exceeding the price; a yearly price at or above
@@ -753,8 +753,8 @@ namespace WellaRex.UpgradeVersion.Models
                             var goodsPrice = goodsInfo.Price;
                             var operatorValue = (double)(goodsPrice / discountPrice);
                             var discount = 1 - operatorValue;
-                            double squareResult = Math.Round(discount, 2);
-                            lastText = string.Format("-{0}%", squareResult * 100);
+                            double roundedDiscount = Math.Round(discount, 2);
+                            lastText = string.Format("-{0}%", roundedDiscount * 100);
                             originalPriceText = symbol_v1 + discountPrice_v1;
                             // A lifetime price at or above eight monthly prices leaves the item
                             // untagged.
@@ -781,8 +781,8 @@ namespace WellaRex.UpgradeVersion.Models
                     // with OrgPrice 90 gives "-50%".
                     var priceRatio = (double)(goodsInfo.Price / goodsInfo.OrgPrice);
                     var discount = 1 - priceRatio;
-                    double squareResult = Math.Round(discount, 2);
-                    string text = string.Format("-{0}%", squareResult * 100);
+                    double roundedDiscount = Math.Round(discount, 2);
+                    string text = string.Format("-{0}%", roundedDiscount * 100);
                     if (goodsInfo.OrgPrice != 0 && goodsInfo.OrgPrice > goodsInfo.Price)
                     {
                         purchaseItem.OriginalPrice = string.Format("{0}{1}", goodsInfo.Symbol, goodsInfo.OrgPrice);
