@@ -720,14 +720,14 @@ namespace WellaRex.UpgradeVersion.Models
                         // Here the reference price is a multiple of the monthly base product's
                         // price, shown with the base product's symbol.
                         var originalPriceText = string.Empty;
-                        var basePrice_v1 = baseItem.Price;
+                        var basePrice = baseItem.Price;
                         var symbol_v1 = baseItem.Symbol;
                         var lastText = string.Empty;
                         if (goodsInfo.PurchaseLength == 12)
                         {
                             //折扣价格=年价格（4月价格）
-                            var discountPrice = basePrice_v1 * 4;
-                            var discountPrice_v1 = (basePrice_v1 * 4).ToString();
+                            var discountPrice = basePrice * 4;
+                            var discountPrice_v1 = (basePrice * 4).ToString();
                             var goodsPrice = goodsInfo.Price;
                             var operatorValue = (double)(goodsPrice / discountPrice);
                             var discount = 1 - operatorValue;
@@ -748,8 +748,8 @@ namespace WellaRex.UpgradeVersion.Models
                         else if (goodsInfo.PurchaseLength == 13)
                         {
                             //永久折扣价格=8*月价格
-                            var discountPrice = basePrice_v1 * 8;
-                            var discountPrice_v1 = (basePrice_v1 * 8).ToString();
+                            var discountPrice = basePrice * 8;
+                            var discountPrice_v1 = (basePrice * 8).ToString();
                             var goodsPrice = goodsInfo.Price;
                             var operatorValue = (double)(goodsPrice / discountPrice);
                             var discount = 1 - operatorValue;
