@@ -721,7 +721,7 @@ namespace WellaRex.UpgradeVersion.Models
                         // price, shown with the base product's symbol.
                         var originalPriceText = string.Empty;
                         var basePrice = baseItem.Price;
-                        var symbol_v1 = baseItem.Symbol;
+                        var baseSymbol = baseItem.Symbol;
                         var lastText = string.Empty;
                         if (goodsInfo.PurchaseLength == 12)
                         {
@@ -733,7 +733,7 @@ namespace WellaRex.UpgradeVersion.Models
                             var discount = 1 - operatorValue;
                             double roundedDiscount = Math.Round(discount, 2);
                             lastText = string.Format("-{0}%", roundedDiscount * 100);
-                            originalPriceText = symbol_v1 + discountPrice_v1;
+                            originalPriceText = baseSymbol + discountPrice_v1;
                             // originalPriceText always holds at least the number text, so the outcome rests
                             // on the reference exceeding the price; a yearly price at or above
                             // four months gets no tag.
@@ -755,7 +755,7 @@ namespace WellaRex.UpgradeVersion.Models
                             var discount = 1 - operatorValue;
                             double roundedDiscount = Math.Round(discount, 2);
                             lastText = string.Format("-{0}%", roundedDiscount * 100);
-                            originalPriceText = symbol_v1 + discountPrice_v1;
+                            originalPriceText = baseSymbol + discountPrice_v1;
                             // A lifetime price at or above eight monthly prices leaves the item
                             // untagged.
                             if (!String.IsNullOrEmpty(originalPriceText) && discountPrice > goodsPrice)
