@@ -422,7 +422,7 @@ namespace WellaRex.UpgradeVersion.Models
                                 // null PlatformConfigs gives a null StoreID, but an empty one
                                 // throws, and the whole call then returns null. ProductInfo keeps
                                 // the source product on the item.
-                                PurchaseItem vItemdown_1 = new PurchaseItem()
+                                PurchaseItem monthlyItem = new PurchaseItem()
                                 {
                                     Price = item.Price.ToString(),
                                     Name = item.Name,
@@ -436,11 +436,11 @@ namespace WellaRex.UpgradeVersion.Models
                                 };
                                 // ChangeMircSoftPriceItemPrice edits the item it is given and
                                 // returns that same instance.
-                                vItemdown_1 = ChangeMircSoftPriceItemPrice(item, baseitem, vItemdown_1);
-                                reultData.Add(vItemdown_1);
+                                monthlyItem = ChangeMircSoftPriceItemPrice(item, baseitem, monthlyItem);
+                                reultData.Add(monthlyItem);
                                 break;
                             case 12:
-                                PurchaseItem vItemdown_12 = new PurchaseItem()
+                                PurchaseItem yearlyItem = new PurchaseItem()
                                 {
                                     Price = item.Price.ToString(),
                                     Name = item.Name,
@@ -452,11 +452,11 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                vItemdown_12 = ChangeMircSoftPriceItemPrice(item, baseitem, vItemdown_12);
-                                reultData.Add(vItemdown_12);
+                                yearlyItem = ChangeMircSoftPriceItemPrice(item, baseitem, yearlyItem);
+                                reultData.Add(yearlyItem);
                                 break;
                             case 13:
-                                PurchaseItem vItemdown_13 = new PurchaseItem()
+                                PurchaseItem lifetimeItem = new PurchaseItem()
                                 {
                                     Price = item.Price.ToString(),
                                     Name = item.Name,
@@ -468,11 +468,11 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                vItemdown_13 = ChangeMircSoftPriceItemPrice(item, baseitem, vItemdown_13);
-                                reultData.Add(vItemdown_13);
+                                lifetimeItem = ChangeMircSoftPriceItemPrice(item, baseitem, lifetimeItem);
+                                reultData.Add(lifetimeItem);
                                 break;
                             case 3:
-                                PurchaseItem vItemdown_3 = new PurchaseItem()
+                                PurchaseItem retentionItem = new PurchaseItem()
                                 {
                                     Price = item.Price.ToString(),
                                     Name = item.Name,
@@ -484,8 +484,8 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                vItemdown_3 = ChangeMircSoftPriceItemPrice(item, baseitem, vItemdown_3);
-                                reultData.Add(vItemdown_3);
+                                retentionItem = ChangeMircSoftPriceItemPrice(item, baseitem, retentionItem);
+                                reultData.Add(retentionItem);
                                 break;
                         }
                     }
@@ -508,7 +508,7 @@ namespace WellaRex.UpgradeVersion.Models
                         switch (item.PurchaseLength)
                         {
                             case 1:
-                                PurchaseItem vItemdown_1 = new PurchaseItem()
+                                PurchaseItem monthlyItem = new PurchaseItem()
                                 {
                                     Price = item.Price.ToString(),
                                     Name = item.Name,
@@ -520,11 +520,11 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                vItemdown_1 = ChangeMircSoftPriceItemPrice(item, baseitem, vItemdown_1);
-                                reultData.Add(vItemdown_1);
+                                monthlyItem = ChangeMircSoftPriceItemPrice(item, baseitem, monthlyItem);
+                                reultData.Add(monthlyItem);
                                 break;
                             case 12:
-                                PurchaseItem vItemdown_12 = new PurchaseItem()
+                                PurchaseItem yearlyItem = new PurchaseItem()
                                 {
                                     Price = item.Price.ToString(),
                                     Name = item.Name,
@@ -536,11 +536,11 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                vItemdown_12 = ChangeMircSoftPriceItemPrice(item, baseitem, vItemdown_12);
-                                reultData.Add(vItemdown_12);
+                                yearlyItem = ChangeMircSoftPriceItemPrice(item, baseitem, yearlyItem);
+                                reultData.Add(yearlyItem);
                                 break;
                             case 13:
-                                PurchaseItem vItemdown_13 = new PurchaseItem()
+                                PurchaseItem lifetimeItem = new PurchaseItem()
                                 {
                                     Price = item.Price.ToString(),
                                     Name = item.Name,
@@ -552,11 +552,11 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                vItemdown_13 = ChangeMircSoftPriceItemPrice(item, baseitem, vItemdown_13);
-                                reultData.Add(vItemdown_13);
+                                lifetimeItem = ChangeMircSoftPriceItemPrice(item, baseitem, lifetimeItem);
+                                reultData.Add(lifetimeItem);
                                 break;
                             case 3:
-                                PurchaseItem vItemdown_3 = new PurchaseItem()
+                                PurchaseItem retentionItem = new PurchaseItem()
                                 {
                                     Price = item.Price.ToString(),
                                     Name = item.Name,
@@ -568,8 +568,8 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                vItemdown_3 = ChangeMircSoftPriceItemPrice(item, baseitem, vItemdown_3);
-                                reultData.Add(vItemdown_3);
+                                retentionItem = ChangeMircSoftPriceItemPrice(item, baseitem, retentionItem);
+                                reultData.Add(retentionItem);
                                 break;
                         }
                     }
@@ -602,7 +602,7 @@ namespace WellaRex.UpgradeVersion.Models
                 {
                     // FormattedPrice comes straight from the product, and ProductInfo is left
                     // unset on these items.
-                    PurchaseItem vItemdown_1 = new PurchaseItem()
+                    PurchaseItem purchaseItem = new PurchaseItem()
                     {
                         Price = item.Price.ToString(),
                         Name = item.Name,
@@ -614,7 +614,7 @@ namespace WellaRex.UpgradeVersion.Models
                         FunctionId = item.Id,
                         OriginalPrice = string.Format("{0}{1}", item.Symbol, item.OrgPrice)
                     };
-                    reultData.Add(vItemdown_1);
+                    reultData.Add(purchaseItem);
                 }
                 // The result is ordered by VIPType, highest first.
                 reultData = reultData.OrderByDescending(v => v.VIPType).ToList();
