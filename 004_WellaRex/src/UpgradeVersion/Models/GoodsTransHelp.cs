@@ -52,7 +52,7 @@ namespace WellaRex.UpgradeVersion.Models
 
                 if (AppInfo.Current.Platform == PublishPlatform.Mic)
                 {
-                    var reultData = new List<PurchaseItem>();
+                    var resultData = new List<PurchaseItem>();
                     // Only PurchaseLength 1, 12 and 13 produce items; any other length is left out
                     // of the result.
                     foreach (var item in goodsInfos.ToList())
@@ -62,7 +62,7 @@ namespace WellaRex.UpgradeVersion.Models
                             // The monthly rate divides by 30 days and rounds to two places, so a
                             // price of 30 shows "折合: ￥1元/天" and 19.9 shows ￥0.66.
                             case 1:
-                                reultData.Add(new PurchaseItem()
+                                resultData.Add(new PurchaseItem()
                                 {
                                     Price = string.Format("￥{0}", item.Price),
                                     Name = item.Name,
@@ -79,7 +79,7 @@ namespace WellaRex.UpgradeVersion.Models
                             // OriginalPrice is empty, but TagText is still built from
                             // CouponAmount.
                             case 12:
-                                reultData.Add(new PurchaseItem()
+                                resultData.Add(new PurchaseItem()
                                 {
                                     Price = string.Format("￥{0}", item.Price),
                                     Name = item.Name,
@@ -97,7 +97,7 @@ namespace WellaRex.UpgradeVersion.Models
                             // Lifetime shows a fixed per-day text instead of a computed one and
                             // shares the yearly case's coupon handling.
                             case 13:
-                                reultData.Add(new PurchaseItem()
+                                resultData.Add(new PurchaseItem()
                                 {
                                     Price = string.Format("￥{0}", item.Price),
                                     Name = item.Name,
@@ -116,8 +116,8 @@ namespace WellaRex.UpgradeVersion.Models
                     }
                     // Sorting by VIPType descending puts lifetime (13) first, then yearly (12),
                     // then monthly (1).
-                    reultData = reultData.OrderByDescending(v => v.VIPType).ToList();
-                    return reultData;
+                    resultData = resultData.OrderByDescending(v => v.VIPType).ToList();
+                    return resultData;
                 }
 
                 // Every platform other than Mic gets null from this method.
@@ -399,7 +399,7 @@ namespace WellaRex.UpgradeVersion.Models
                 // chosen.
                 if (AppInfo.Current.Platform == PublishPlatform.Mic)
                 {
-                    var reultData = new List<PurchaseItem>();
+                    var resultData = new List<PurchaseItem>();
                     // The first one-month product becomes the base for the yearly and lifetime
                     // crossed-out prices computed on Mic.
                     var baseitem = goodsInfos.ToList().Where(item_base => item_base.PurchaseLength == 1).ToList().First();
@@ -437,7 +437,7 @@ namespace WellaRex.UpgradeVersion.Models
                                 // ChangeMircSoftPriceItemPrice edits the item it is given and
                                 // returns that same instance.
                                 monthlyItem = ChangeMircSoftPriceItemPrice(item, baseitem, monthlyItem);
-                                reultData.Add(monthlyItem);
+                                resultData.Add(monthlyItem);
                                 break;
                             case 12:
                                 PurchaseItem yearlyItem = new PurchaseItem()
@@ -453,7 +453,7 @@ namespace WellaRex.UpgradeVersion.Models
                                     ProductInfo = item,
                                 };
                                 yearlyItem = ChangeMircSoftPriceItemPrice(item, baseitem, yearlyItem);
-                                reultData.Add(yearlyItem);
+                                resultData.Add(yearlyItem);
                                 break;
                             case 13:
                                 PurchaseItem lifetimeItem = new PurchaseItem()
@@ -469,7 +469,7 @@ namespace WellaRex.UpgradeVersion.Models
                                     ProductInfo = item,
                                 };
                                 lifetimeItem = ChangeMircSoftPriceItemPrice(item, baseitem, lifetimeItem);
-                                reultData.Add(lifetimeItem);
+                                resultData.Add(lifetimeItem);
                                 break;
                             case 3:
                                 PurchaseItem retentionItem = new PurchaseItem()
@@ -485,19 +485,19 @@ namespace WellaRex.UpgradeVersion.Models
                                     ProductInfo = item,
                                 };
                                 retentionItem = ChangeMircSoftPriceItemPrice(item, baseitem, retentionItem);
-                                reultData.Add(retentionItem);
+                                resultData.Add(retentionItem);
                                 break;
                         }
                     }
                     // The result is ordered 13, 12, 3, 1 by VIPType.
-                    reultData = reultData.OrderByDescending(v => v.VIPType).ToList();
-                    return reultData;
+                    resultData = resultData.OrderByDescending(v => v.VIPType).ToList();
+                    return resultData;
                 }
                 else
                 {
                     // Other platforms need the same one-month base product and fail to null
                     // without one.
-                    var reultData = new List<PurchaseItem>();
+                    var resultData = new List<PurchaseItem>();
                     var baseitem = goodsInfos.ToList().Where(item_base => item_base.PurchaseLength == 1).ToList().First();
                     foreach (var item in goodsInfos.ToList())
                     {
@@ -521,7 +521,7 @@ namespace WellaRex.UpgradeVersion.Models
                                     ProductInfo = item,
                                 };
                                 monthlyItem = ChangeMircSoftPriceItemPrice(item, baseitem, monthlyItem);
-                                reultData.Add(monthlyItem);
+                                resultData.Add(monthlyItem);
                                 break;
                             case 12:
                                 PurchaseItem yearlyItem = new PurchaseItem()
@@ -537,7 +537,7 @@ namespace WellaRex.UpgradeVersion.Models
                                     ProductInfo = item,
                                 };
                                 yearlyItem = ChangeMircSoftPriceItemPrice(item, baseitem, yearlyItem);
-                                reultData.Add(yearlyItem);
+                                resultData.Add(yearlyItem);
                                 break;
                             case 13:
                                 PurchaseItem lifetimeItem = new PurchaseItem()
@@ -553,7 +553,7 @@ namespace WellaRex.UpgradeVersion.Models
                                     ProductInfo = item,
                                 };
                                 lifetimeItem = ChangeMircSoftPriceItemPrice(item, baseitem, lifetimeItem);
-                                reultData.Add(lifetimeItem);
+                                resultData.Add(lifetimeItem);
                                 break;
                             case 3:
                                 PurchaseItem retentionItem = new PurchaseItem()
@@ -569,13 +569,13 @@ namespace WellaRex.UpgradeVersion.Models
                                     ProductInfo = item,
                                 };
                                 retentionItem = ChangeMircSoftPriceItemPrice(item, baseitem, retentionItem);
-                                reultData.Add(retentionItem);
+                                resultData.Add(retentionItem);
                                 break;
                         }
                     }
                     // The result has the same descending VIPType order as the Mic branch.
-                    reultData = reultData.OrderByDescending(v => v.VIPType).ToList();
-                    return reultData;
+                    resultData = resultData.OrderByDescending(v => v.VIPType).ToList();
+                    return resultData;
                 }
             }
             catch (Exception)
@@ -595,7 +595,7 @@ namespace WellaRex.UpgradeVersion.Models
                 {
                     return null;
                 }
-                var reultData = new List<PurchaseItem>();
+                var resultData = new List<PurchaseItem>();
                 // If no one-month product exists, First throws here and the call returns null.
                 var baseitem = goodsInfos.ToList().Where(item_base => item_base.PurchaseLength == 1).ToList().First();
                 foreach (var item in goodsInfos.ToList())
@@ -614,11 +614,11 @@ namespace WellaRex.UpgradeVersion.Models
                         FunctionId = item.Id,
                         OriginalPrice = string.Format("{0}{1}", item.Symbol, item.OrgPrice)
                     };
-                    reultData.Add(purchaseItem);
+                    resultData.Add(purchaseItem);
                 }
                 // The result is ordered by VIPType, highest first.
-                reultData = reultData.OrderByDescending(v => v.VIPType).ToList();
-                return reultData;
+                resultData = resultData.OrderByDescending(v => v.VIPType).ToList();
+                return resultData;
             }
             catch (Exception)
             {
