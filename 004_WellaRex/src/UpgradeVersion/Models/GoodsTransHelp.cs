@@ -1,7 +1,7 @@
 /*
  * Builds PurchaseItem lists from store ProductInfo arrays and filters them for the upgrade screen.
  * DownLoadGoodsTransList and DownLoadGoodsForInternet map each product by its PurchaseLength.
- * DownLoadGoodsForInternet also passes every item through ChangeMircSoftPriceItemPrice, which
+ * DownLoadGoodsForInternet also passes every item through ChangeMicrosoftPriceItemPrice, which
  * fills OriginalPrice, TagText and IsShowTag from either the product's own OrgPrice or a multiple
  * of the one-month product's price. The filter methods take such a list and either drop a
  * retention product or pick out the first matching one, keyed on VIPType or FunctionId. Every
@@ -385,7 +385,7 @@ namespace WellaRex.UpgradeVersion.Models
         public static List<PurchaseItem> DownLoadGoodsForInternet(ProductInfo[] goodsInfos)
         {
             // Maps products to items on every platform and runs each one through
-            // ChangeMircSoftPriceItemPrice, with the one-month product as its price base. An empty
+            // ChangeMicrosoftPriceItemPrice, with the one-month product as its price base. An empty
             // array returns null, and so does any failure. That includes an array with no
             // PurchaseLength 1 product, because First throws on the empty match.
             try
@@ -434,9 +434,9 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                // ChangeMircSoftPriceItemPrice edits the item it is given and
+                                // ChangeMicrosoftPriceItemPrice edits the item it is given and
                                 // returns that same instance.
-                                monthlyItem = ChangeMircSoftPriceItemPrice(item, baseitem, monthlyItem);
+                                monthlyItem = ChangeMicrosoftPriceItemPrice(item, baseitem, monthlyItem);
                                 resultData.Add(monthlyItem);
                                 break;
                             case 12:
@@ -452,7 +452,7 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                yearlyItem = ChangeMircSoftPriceItemPrice(item, baseitem, yearlyItem);
+                                yearlyItem = ChangeMicrosoftPriceItemPrice(item, baseitem, yearlyItem);
                                 resultData.Add(yearlyItem);
                                 break;
                             case 13:
@@ -468,7 +468,7 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                lifetimeItem = ChangeMircSoftPriceItemPrice(item, baseitem, lifetimeItem);
+                                lifetimeItem = ChangeMicrosoftPriceItemPrice(item, baseitem, lifetimeItem);
                                 resultData.Add(lifetimeItem);
                                 break;
                             case 3:
@@ -484,7 +484,7 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                retentionItem = ChangeMircSoftPriceItemPrice(item, baseitem, retentionItem);
+                                retentionItem = ChangeMicrosoftPriceItemPrice(item, baseitem, retentionItem);
                                 resultData.Add(retentionItem);
                                 break;
                         }
@@ -520,7 +520,7 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                monthlyItem = ChangeMircSoftPriceItemPrice(item, baseitem, monthlyItem);
+                                monthlyItem = ChangeMicrosoftPriceItemPrice(item, baseitem, monthlyItem);
                                 resultData.Add(monthlyItem);
                                 break;
                             case 12:
@@ -536,7 +536,7 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                yearlyItem = ChangeMircSoftPriceItemPrice(item, baseitem, yearlyItem);
+                                yearlyItem = ChangeMicrosoftPriceItemPrice(item, baseitem, yearlyItem);
                                 resultData.Add(yearlyItem);
                                 break;
                             case 13:
@@ -552,7 +552,7 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                lifetimeItem = ChangeMircSoftPriceItemPrice(item, baseitem, lifetimeItem);
+                                lifetimeItem = ChangeMicrosoftPriceItemPrice(item, baseitem, lifetimeItem);
                                 resultData.Add(lifetimeItem);
                                 break;
                             case 3:
@@ -568,7 +568,7 @@ namespace WellaRex.UpgradeVersion.Models
                                     FunctionId = item.Id,
                                     ProductInfo = item,
                                 };
-                                retentionItem = ChangeMircSoftPriceItemPrice(item, baseitem, retentionItem);
+                                retentionItem = ChangeMicrosoftPriceItemPrice(item, baseitem, retentionItem);
                                 resultData.Add(retentionItem);
                                 break;
                         }
@@ -685,7 +685,7 @@ namespace WellaRex.UpgradeVersion.Models
         /// <param name="baseItem"></param>
         /// <param name="purchaseItem"></param>
         /// <returns></returns>
-        public static PurchaseItem ChangeMircSoftPriceItemPrice(Torlavex.Models.App.ProductInfo goodsInfo, Torlavex.Models.App.ProductInfo baseItem, PurchaseItem purchaseItem)
+        public static PurchaseItem ChangeMicrosoftPriceItemPrice(Torlavex.Models.App.ProductInfo goodsInfo, Torlavex.Models.App.ProductInfo baseItem, PurchaseItem purchaseItem)
         {
             // Sets OriginalPrice, TagText and IsShowTag on purchaseItem in place and returns the
             // same object; on any exception the item comes back as it stood.
