@@ -53,7 +53,7 @@ namespace WellaRex.Common
         /// <summary>
         /// True for the Microsoft Store build running in Russia.
         /// </summary>
-        public bool IsMircRussia => Platform == PublishPlatform.Mic && RegionInfo.CurrentRegion.TwoLetterISORegionName == "RU";
+        public bool IsMicRussia => Platform == PublishPlatform.Mic && RegionInfo.CurrentRegion.TwoLetterISORegionName == "RU";
 
         public string UICulture_Name
         {

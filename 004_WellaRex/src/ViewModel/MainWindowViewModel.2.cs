@@ -135,10 +135,10 @@ namespace WellaRex.ViewModel
             set { Set(ref isVip, value, true); }
         }
 
-        public bool IsMircRussia
+        public bool IsMicRussia
         {
             // A read-through to AppInfo with no change notification of its own.
-            get => AppInfo.Current.IsMircRussia;
+            get => AppInfo.Current.IsMicRussia;
         }
 
         private ActivityType currentActivityType = ActivityType.None;
@@ -424,9 +424,9 @@ namespace WellaRex.ViewModel
             try
             {
                 // All four conditions must hold: logged in, Windows Store platform, no product
-                // list yet, and IsMircRussia false. The null check stops repeated login events
+                // list yet, and IsMicRussia false. The null check stops repeated login events
                 // from loading again once LoadProducct has stored a list.
-                if (IsLogin && AppInfo.Current.Platform == PublishPlatform.WindowsStore && UserAccountHelper.GoodsPurchaseList == null && !AppInfo.Current.IsMircRussia)
+                if (IsLogin && AppInfo.Current.Platform == PublishPlatform.WindowsStore && UserAccountHelper.GoodsPurchaseList == null && !AppInfo.Current.IsMicRussia)
                 {
                     LoadMicrosoftStoreProduct();
                 }
@@ -441,8 +441,8 @@ namespace WellaRex.ViewModel
             try
             {
                 // In every branch the products load only while GoodsPurchaseList is null, whatever
-                // the platform or IsMircRussia. Unlike MircLaunchBusiness, login is not required.
-                if (AppInfo.Current.Platform == PublishPlatform.WindowsStore && AppInfo.Current.IsMircRussia && UserAccountHelper.GoodsPurchaseList == null)
+                // the platform or IsMicRussia. Unlike MircLaunchBusiness, login is not required.
+                if (AppInfo.Current.Platform == PublishPlatform.WindowsStore && AppInfo.Current.IsMicRussia && UserAccountHelper.GoodsPurchaseList == null)
                 {
                     LoadMicrosoftStoreProduct();
                 }

@@ -145,7 +145,7 @@ namespace WellaRex.UpgradeVersion.Models
                 //首先判断当前支付类型
                 List<PurchaseItem> purchaseItemVIPLevels = new List<PurchaseItem>();
                 //美译软件排出美俄化VIP
-                if (AppInfo.Current.IsMircRussia)
+                if (AppInfo.Current.IsMicRussia)
                 {
                     foreach (var item in goodsInfos)
                     {
@@ -408,7 +408,7 @@ namespace WellaRex.UpgradeVersion.Models
                         // Mic keeps the store's formatted price text. The Russia variant rebuilds
                         // it from Symbol and Price, so "$" and 4.99 give "$4.99".
                         string formatterPrice = item.FormattedPrice;
-                        if (AppInfo.Current.IsMircRussia)
+                        if (AppInfo.Current.IsMicRussia)
                         {
                             formatterPrice = string.Format("{0}{1}", item.Symbol, item.Price);
                         }
@@ -696,7 +696,7 @@ namespace WellaRex.UpgradeVersion.Models
                 // own OrgPrice.
                 if (AppInfo.Current.Platform == PublishPlatform.Mic)
                 {
-                    if (AppInfo.Current.IsMircRussia)
+                    if (AppInfo.Current.IsMicRussia)
                     {
                         // The discount is 1 − Price/OrgPrice, rounded to two places with
                         // Math.Round's default to-even midpoint rule. Price 60 and OrgPrice 100
@@ -820,7 +820,7 @@ namespace WellaRex.UpgradeVersion.Models
                         if (UserAccountHelper.GoodsPurchaseList != null)
                         {
                             //美提软件挽留弹框
-                            if (AppInfo.Current.IsMircRussia)
+                            if (AppInfo.Current.IsMicRussia)
                             {
                                 //挽留VIP的弹框
                                 Torlavex.AppBase.AppManager.Current.Payment.OpenCustomGoodsWindow<MicRetainPopupWindow, MicRetainPopupWindowViewModel>(Application.Current.MainWindow);
