@@ -288,7 +288,7 @@ namespace WellaRex.UpgradeVersion.Models
         /// </summary>
         /// <param name="goodsInfos"></param>
         /// <returns></returns>
-        public static List<PurchaseItem> GetRetainNoMircVIPPrices(List<PurchaseItem> goodsInfos)
+        public static List<PurchaseItem> GetRetainNoMicVIPPrices(List<PurchaseItem> goodsInfos)
         {
             // Picks the first item whose FunctionId is the one OtherPlatformOnLevelVIPPrices
             // excludes. The result has zero or one element; a null input gives null.

@@ -390,7 +390,7 @@ namespace WellaRex.ViewModel.WebPay
             {
                 // Takes retain offers from whatever list is already cached, even one built by the
                 // first purchase page.
-                var currentPageVips = GoodsTransHelp.GetRetainNoMircVIPPrices(UserAccountHelper.GoodsPurchaseList);
+                var currentPageVips = GoodsTransHelp.GetRetainNoMicVIPPrices(UserAccountHelper.GoodsPurchaseList);
                 PurchaseItems = new ObservableCollection<PurchaseItem>(currentPageVips);
                 if (PurchaseItems != null)
                 {
@@ -416,7 +416,7 @@ namespace WellaRex.ViewModel.WebPay
                 var infos = await AppManager.Current.ProductManager.GetProductsAsync(AppInfo.Current.PriceGroupName);
                 // Caches the converted list so later windows skip the download.
                 UserAccountHelper.GoodsPurchaseList = GoodsTransHelp.DownLoadGoodsForScripReturnVIP(infos);
-                var currentPageVips = GoodsTransHelp.GetRetainNoMircVIPPrices(UserAccountHelper.GoodsPurchaseList);
+                var currentPageVips = GoodsTransHelp.GetRetainNoMicVIPPrices(UserAccountHelper.GoodsPurchaseList);
                 // A null filter result closes the popup instead of showing it empty.
                 if (currentPageVips != null)
                 {
