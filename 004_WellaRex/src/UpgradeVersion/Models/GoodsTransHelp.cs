@@ -354,7 +354,7 @@ namespace WellaRex.UpgradeVersion.Models
         /// </summary>
         /// <param name="goodsInfos"></param>
         /// <returns></returns>
-        public static List<PurchaseItem> GetPerviousNoMircVIPPrices(List<PurchaseItem> goodsInfos)
+        public static List<PurchaseItem> GetPerviousNoMicVIPPrices(List<PurchaseItem> goodsInfos)
         {  //V_0_13_949213
             // Picks the first item with the FunctionId matched below, giving zero or one element;
             // a null input gives null.

@@ -441,7 +441,7 @@ namespace WellaRex.ViewModel.WebPay
             }
 
             // The first regular offer in the cached list serves as the comparison price.
-            List<PurchaseItem> perviousList = GoodsTransHelp.GetPerviousNoMircVIPPrices(UserAccountHelper.GoodsPurchaseList);
+            List<PurchaseItem> perviousList = GoodsTransHelp.GetPerviousNoMicVIPPrices(UserAccountHelper.GoodsPurchaseList);
             // A non-empty list fills the price texts; an empty list closes the popup through
             // OnClose, which also reports the close.
             if (perviousList?.Count != 0)
