@@ -402,7 +402,7 @@ namespace WellaRex.UpgradeVersion.Models
                     var resultData = new List<PurchaseItem>();
                     // The first one-month product becomes the base for the yearly and lifetime
                     // crossed-out prices computed on Mic.
-                    var baseitem = goodsInfos.ToList().Where(item_base => item_base.PurchaseLength == 1).ToList().First();
+                    var baseitem = goodsInfos.Where(item_base => item_base.PurchaseLength == 1).First();
                     foreach (var item in goodsInfos.ToList())
                     {
                         // Mic keeps the store's formatted price text. The Russia variant rebuilds
@@ -498,7 +498,7 @@ namespace WellaRex.UpgradeVersion.Models
                     // Other platforms need the same one-month base product and fail to null
                     // without one.
                     var resultData = new List<PurchaseItem>();
-                    var baseitem = goodsInfos.ToList().Where(item_base => item_base.PurchaseLength == 1).ToList().First();
+                    var baseitem = goodsInfos.Where(item_base => item_base.PurchaseLength == 1).First();
                     foreach (var item in goodsInfos.ToList())
                     {
                         // Off Mic, the price text is always Symbol followed by Price, never the
@@ -597,7 +597,7 @@ namespace WellaRex.UpgradeVersion.Models
                 }
                 var resultData = new List<PurchaseItem>();
                 // If no one-month product exists, First throws here and the call returns null.
-                var baseitem = goodsInfos.ToList().Where(item_base => item_base.PurchaseLength == 1).ToList().First();
+                var baseitem = goodsInfos.Where(item_base => item_base.PurchaseLength == 1).First();
                 foreach (var item in goodsInfos.ToList())
                 {
                     // FormattedPrice comes straight from the product, and ProductInfo is left
