@@ -91,9 +91,9 @@ namespace WellaRex.SevenZipWarpper
                 lines.Add(line);
                 // The success line and the error summary line are both kept in the result, but
                 // they end reading, so nothing after them is read.
-                if (line == SpecialWord.EVERYTHING_IS_OK)
+                if (line == SevenZipOutputText.EVERYTHING_IS_OK)
                     break;
-                if (line.StartsWith(SpecialWord.SUB_ITEMS_ERRORS))
+                if (line.StartsWith(SevenZipOutputText.SUB_ITEMS_ERRORS))
                     break;
                 // Lines starting with ERROR: or WRONG: go to the error callback from either
                 // stream. Other standard-output lines become progress, and other standard-error
@@ -140,7 +140,7 @@ namespace WellaRex.SevenZipWarpper
                         p.WaitForExit();
                         // An unreadable file ends the loop: the corrupted-file tip is shown on the
                         // UI thread through the dispatcher, and the result is false.
-                        if (errorLines.Any(line => line.Contains(SpecialWord.CANNOT_OPEN_AS_ARCHIVE) || line.Contains(SpecialWord.CANNOT_OPEN_AS_TYPED_ARCHIVE)))
+                        if (errorLines.Any(line => line.Contains(SevenZipOutputText.CANNOT_OPEN_AS_ARCHIVE) || line.Contains(SevenZipOutputText.CANNOT_OPEN_AS_TYPED_ARCHIVE)))
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
@@ -148,7 +148,7 @@ namespace WellaRex.SevenZipWarpper
                             });
                             return false;
                         }
-                        else if (errorLines.Any(line => line.Contains(SpecialWord.WRONG_PASSWORD_TO_OPEN)))
+                        else if (errorLines.Any(line => line.Contains(SevenZipOutputText.WRONG_PASSWORD_TO_OPEN)))
                         {
                             // On a wrong password the caller is asked again and given the number
                             // of earlier prompts, 0 the first time. Returning null gives up with
@@ -207,7 +207,7 @@ namespace WellaRex.SevenZipWarpper
                             p.WaitForExit();
                             // Any run without a wrong-password error line counts as success, and
                             // the password is stored for extraction.
-                            if (!errorLines.Any(line => line.StartsWith(SpecialWord.WRONG_PASSWORD_WITH_ITEM) || line.Contains(SpecialWord.WRONG_PASSWORD_IN_ENCRYPTED_ITEM)))
+                            if (!errorLines.Any(line => line.StartsWith(SevenZipOutputText.WRONG_PASSWORD_WITH_ITEM) || line.Contains(SevenZipOutputText.WRONG_PASSWORD_IN_ENCRYPTED_ITEM)))
                             {
                                 archiveFile.Password = password;
                                 archiveFile.PasswordLoaded = true;
@@ -271,7 +271,7 @@ namespace WellaRex.SevenZipWarpper
     /// Console texts printed by 7z, matched against output lines. WRONG_PASSWORD_WITH_ITEM (zip),
     /// WRONG_PASSWORD_IN_ENCRYPTED_ITEM (7z) and CRC_FAILED_WITH_ITEM are followed by the item path.
     /// </summary>
-    public class SpecialWord
+    public class SevenZipOutputText
     {
         public const string CANNOT_OPEN_SOME_AS_ARCHIVE = "Can't open as archive";
         public const string CANNOT_OPEN_AS_ARCHIVE = "Cannot open the file as archive";

@@ -231,7 +231,7 @@ namespace WellaRex.ViewModel
                 {
                     // Wrong-password lines do not fail the run here. Any other error line marks
                     // failure, closes the window, and shows the message on the UI thread.
-                    if (!error.StartsWith(SpecialWord.WRONG_PASSWORD_WITH_ITEM) && !error.Contains(SpecialWord.WRONG_PASSWORD_IN_ENCRYPTED_ITEM))
+                    if (!error.StartsWith(SevenZipOutputText.WRONG_PASSWORD_WITH_ITEM) && !error.Contains(SevenZipOutputText.WRONG_PASSWORD_IN_ENCRYPTED_ITEM))
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
