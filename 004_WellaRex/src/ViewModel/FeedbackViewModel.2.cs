@@ -1,7 +1,7 @@
 /*
  * Collects a satisfaction rating, a suggestion and contact details, and sends them as one Feedback
  * analytics event. FeedbackViewModel closes a window handed to it through CurrentWindow.
- * FeedbackViewModel2 closes through the dialog's CloseAction, both on close and after submit.
+ * DialogFeedbackViewModel closes through the dialog's CloseAction, both on close and after submit.
  */
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -110,10 +110,10 @@ namespace WellaRex.ViewModel
     /// Declares its own CloseCommand, hiding the base one, which invokes CloseAction. The base
     /// constructor still builds the base CloseCommand first.
     /// </summary>
-    class FeedbackViewModel2 : FeedbackViewModel
+    class DialogFeedbackViewModel : FeedbackViewModel
     {
         public RelayCommand CloseCommand { get; }
-        public FeedbackViewModel2()
+        public DialogFeedbackViewModel()
         {
             CloseCommand = new RelayCommand(() =>
             {

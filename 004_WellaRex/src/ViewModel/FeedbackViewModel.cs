@@ -1,7 +1,7 @@
 /*
  * Collects a satisfaction rating, a suggestion and contact details, and submits them as one
  * "Feedback" analytics event before showing a modal success window. FeedbackViewModel closes
- * through CurrentWindow. FeedbackViewModel2 closes through CloseAction, for hosts that show it as
+ * through CurrentWindow. DialogFeedbackViewModel closes through CloseAction, for hosts that show it as
  * a dialog.
  */
 using GalaSoft.MvvmLight;
@@ -102,14 +102,14 @@ namespace WellaRex.ViewModel
         }
     }
 
-    class FeedbackViewModel2 : FeedbackViewModel
+    class DialogFeedbackViewModel : FeedbackViewModel
     {
         /// <summary>
         /// Declared anew, so it hides the base CloseCommand. Code typed as FeedbackViewModel still
         /// sees the base command, which closes CurrentWindow.
         /// </summary>
         public RelayCommand CloseCommand { get; }
-        public FeedbackViewModel2()
+        public DialogFeedbackViewModel()
         {
             CloseCommand = new RelayCommand(() => this.CloseAction?.Invoke());
             // Replaces the base SubmitCommand. After Submit, which also closes CurrentWindow if it
