@@ -582,12 +582,12 @@ namespace WellaRex.ViewModel
                 #endregion
             }
             #region 去应用商店评分
-            // The store rating needs an installed store and no more than 3 completions. isC adds
+            // The store rating needs an installed store and no more than 3 completions. canAskRating adds
             // that the user is not VIP and go_store_rate is unset. The rating dialog also needs a
             // listed platform and group B of the comment experiment.
             bool isGoStore = EvritraStoreHelp.IsInstallStore() && RegistryValueHelper.GetIntKeyValue("usetime") <= 3;
-            bool isC = isGoStore && !SettingService.Instance.IsVip && string.IsNullOrEmpty(UserConfigureHelper.GetRegistryKeyValue("go_store_rate")?.ToString());
-            if (isC && (EasyPay.UserAccountHelper.CurrentPlatform == EasyPay.Enums.DataServicesPlatform.FreeUser || EasyPay.UserAccountHelper.CurrentPlatform == EasyPay.Enums.DataServicesPlatform.MobaUser || EasyPay.UserAccountHelper.CurrentPlatform == EasyPay.Enums.DataServicesPlatform.LY || EasyPay.UserAccountHelper.CurrentPlatform == EasyPay.Enums.DataServicesPlatform.LYOnline) && ABTestInfo.CurrentUseCommentExperiment == UseCommentExperiment.B)
+            bool canAskRating = isGoStore && !SettingService.Instance.IsVip && string.IsNullOrEmpty(UserConfigureHelper.GetRegistryKeyValue("go_store_rate")?.ToString());
+            if (canAskRating && (EasyPay.UserAccountHelper.CurrentPlatform == EasyPay.Enums.DataServicesPlatform.FreeUser || EasyPay.UserAccountHelper.CurrentPlatform == EasyPay.Enums.DataServicesPlatform.MobaUser || EasyPay.UserAccountHelper.CurrentPlatform == EasyPay.Enums.DataServicesPlatform.LY || EasyPay.UserAccountHelper.CurrentPlatform == EasyPay.Enums.DataServicesPlatform.LYOnline) && ABTestInfo.CurrentUseCommentExperiment == UseCommentExperiment.B)
             {
                 TopMostTool.TopMostWindows();
                 await Task.Delay(200);
