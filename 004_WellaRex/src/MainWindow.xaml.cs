@@ -126,8 +126,8 @@ namespace WellaRex
                 }
                 if (System.IO.Directory.Exists(d))
                 {
-                    int thedirectoryiles = Directory.GetFiles(d, "*.*", SearchOption.AllDirectories).Length;
-                    theFilesCount += thedirectoryiles;
+                    int directoryFilesCount = Directory.GetFiles(d, "*.*", SearchOption.AllDirectories).Length;
+                    theFilesCount += directoryFilesCount;
                 }
             }
             return theFilesCount;
