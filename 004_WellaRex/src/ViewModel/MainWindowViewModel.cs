@@ -1313,9 +1313,9 @@ namespace WellaRex.ViewModel
                     case "filePreview":
                     case "win10_filePreview":
                         Application.Current.MainWindow?.Hide();
-                        var action2 = exeAction == "win10_filePreview" ? "win10_FilePreview" : "win11_FilePreview";
+                        var previewAction = exeAction == "win10_filePreview" ? "win10_FilePreview" : "win11_FilePreview";
 
-                        EventBuiredReport.SendToZenveTor.ReportPageCustomEvent("file_preview", IsVip, action2);
+                        EventBuiredReport.SendToZenveTor.ReportPageCustomEvent("file_preview", IsVip, previewAction);
                         // The preview window shows only the first file, even when several are
                         // passed.
                         var preViewWin = WindowHelper.GetWindow<FilePreviewView>();
