@@ -1067,7 +1067,7 @@ namespace WellaRex.ViewModel
                 PromptInfoWindow.Instance.ShowTipInfo(LanguageHelper.GetValue("Key177"));
                 return;
             }
-            var viewControl = UserAccountHelper.CurrentPlatform == DataServicesPlatform.Official_Website ? (object)new CompressImage() : new CompressImage();
+            var viewControl = new CompressImage();
 
             Dialog.Show(viewControl, "Main")
                                               .Initialize<CompressImageViewModel>(v =>
