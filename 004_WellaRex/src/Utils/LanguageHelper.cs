@@ -146,8 +146,7 @@ namespace WellaRex.Utils
             // a null input throws, and that returns "en".
             try
             {
-                var language = lang.Split('-')[0];
-                return language;
+                return lang.Split('-')[0];
             }
             catch
             {
