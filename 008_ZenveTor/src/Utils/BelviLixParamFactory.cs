@@ -77,7 +77,7 @@ namespace ZenveTor.Utils
         /// 0x001A2B3C4D5E. Its low 32 bits fill the first field and its low byte fills all the
         /// others, giving "2b3c4d5e-005e-005e-5e5e-5e5e5e5e5e5e".
         /// </summary>
-        static string MACAddressToInt(string macaddress)
+        static string MACAddressToGuid(string macaddress)
         {
             if (IsGuidByReg(macaddress))
             {
@@ -130,13 +130,13 @@ namespace ZenveTor.Utils
                 IsVip = _isVip
             };
 
-            // WMDeviceID is left null for an empty address, so MACAddressToInt never sees an empty
+            // WMDeviceID is left null for an empty address, so MACAddressToGuid never sees an empty
             // string.
             model.DeviceInfo = new ZenveTorParamModel.DeviceInfoModel
             {
                 DeviceID = localInfo.MACAddress,
                 OAID = localInfo.MACAddress,
-                WMDeviceID = string.IsNullOrEmpty(localInfo.MACAddress) ? null : MACAddressToInt(localInfo.MACAddress).ToString(),
+                WMDeviceID = string.IsNullOrEmpty(localInfo.MACAddress) ? null : MACAddressToGuid(localInfo.MACAddress).ToString(),
                 Category = localInfo.Category,
                 OS = localInfo.OS,
                 OSVersion = localInfo.OSVersion,
