@@ -84,9 +84,9 @@ namespace ZenveTor.Utils
                 return macaddress;
             }
 
-            long longSoftwareVersion = Convert.ToInt64(String.Join("", macaddress.Split(':')), 16);
+            long macNumber = Convert.ToInt64(String.Join("", macaddress.Split(':')), 16);
 
-            Guid stuid = new Guid((uint)longSoftwareVersion, (ushort)(byte)longSoftwareVersion, (ushort)(byte)longSoftwareVersion, (byte)longSoftwareVersion, (byte)longSoftwareVersion, (byte)longSoftwareVersion, (byte)longSoftwareVersion, (byte)longSoftwareVersion, (byte)longSoftwareVersion, (byte)longSoftwareVersion, (byte)longSoftwareVersion);
+            Guid stuid = new Guid((uint)macNumber, (ushort)(byte)macNumber, (ushort)(byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber);
 
             return stuid.ToString();
         }
