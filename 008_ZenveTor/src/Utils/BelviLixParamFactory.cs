@@ -86,9 +86,9 @@ namespace ZenveTor.Utils
 
             long macNumber = Convert.ToInt64(String.Join("", macaddress.Split(':')), 16);
 
-            Guid stuid = new Guid((uint)macNumber, (ushort)(byte)macNumber, (ushort)(byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber);
+            Guid macGuid = new Guid((uint)macNumber, (ushort)(byte)macNumber, (ushort)(byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber, (byte)macNumber);
 
-            return stuid.ToString();
+            return macGuid.ToString();
         }
 
         static bool IsGuidByReg(string strSrc)
