@@ -108,7 +108,7 @@ namespace ZenveTor.Utils
 
             // Each UTF-16 char keeps only its low byte before Base64, so the ID stays the same for
             // the same address and app name.
-            model.UserID = Convert.ToBase64String((localInfo.MACAddress + _appName).Select((v) => { return (byte)(short)v; }).ToArray());
+            model.UserID = Convert.ToBase64String((localInfo.MACAddress + _appName).Select((v) => { return (byte)v; }).ToArray());
             model.ChannelName = _channelName;
 
             // InstallSource and FirstActiveChannelName both repeat the channel given at launch,
