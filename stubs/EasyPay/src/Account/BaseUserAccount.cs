@@ -1,7 +1,7 @@
 // Stand-in for the EasyPay user account (the account, store and pay services are outside code,
 // not served here). Sign-in always refuses, the price list cannot be loaded and every purchase
 // answers unpaid, so the user stays a guest without VIP. ShowPurchaseView and UseNewDiscountCoupon
-// open 001's purchase window, so they are in 001_EasyPayViewModel/src/PurchaseView.cs.
+// open the EasyPay project's purchase window, so they are in EasyPay/PurchaseView.cs.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
