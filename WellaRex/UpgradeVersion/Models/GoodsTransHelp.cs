@@ -727,13 +727,12 @@ namespace WellaRex.UpgradeVersion.Models
                         {
                             //折扣价格=年价格（4月价格）
                             var discountPrice = basePrice * 4;
-                            var discountPrice_v1 = (basePrice * 4).ToString();
                             var goodsPrice = goodsInfo.Price;
-                            var operatorValue = (double)(goodsPrice / discountPrice);
-                            var discount = 1 - operatorValue;
+                            var priceRatio = (double)(goodsPrice / discountPrice);
+                            var discount = 1 - priceRatio;
                             double roundedDiscount = Math.Round(discount, 2);
                             lastText = string.Format("-{0}%", roundedDiscount * 100);
-                            originalPriceText = baseSymbol + discountPrice_v1;
+                            originalPriceText = baseSymbol + discountPrice;
                             // originalPriceText always holds at least the number text, so the outcome rests
                             // on the reference exceeding the price; a yearly price at or above
                             // four months gets no tag.
@@ -749,13 +748,12 @@ namespace WellaRex.UpgradeVersion.Models
                         {
                             //永久折扣价格=8*月价格
                             var discountPrice = basePrice * 8;
-                            var discountPrice_v1 = (basePrice * 8).ToString();
                             var goodsPrice = goodsInfo.Price;
-                            var operatorValue = (double)(goodsPrice / discountPrice);
-                            var discount = 1 - operatorValue;
+                            var priceRatio = (double)(goodsPrice / discountPrice);
+                            var discount = 1 - priceRatio;
                             double roundedDiscount = Math.Round(discount, 2);
                             lastText = string.Format("-{0}%", roundedDiscount * 100);
-                            originalPriceText = baseSymbol + discountPrice_v1;
+                            originalPriceText = baseSymbol + discountPrice;
                             // A lifetime price at or above eight monthly prices leaves the item
                             // untagged.
                             if (!String.IsNullOrEmpty(originalPriceText) && discountPrice > goodsPrice)
