@@ -73,7 +73,7 @@ namespace WellaRex.Utils
         /* 通过好评 */
         public const string GoRateStore = "go_store_rate";
         /* 通过Mac评论 */
-        public const string GoMircRateStore = "go_mirc_store_rate";
+        public const string GoMicRateStore = "go_mirc_store_rate";
         /* vip过期时间 */
         public const string TrialVipExpirationTime = "Trial_vip_expiration_time";
         /*最后一天使用时间*/
@@ -88,11 +88,11 @@ namespace WellaRex.Utils
         public const string MaunChangeLanguage = "maunChangeLanguage";
 
         /// <summary>
-        /// This holds the same string as Price_Mirc_Rusiass, so both names read and write one
+        /// This holds the same string as Price_Mic_Rusiass, so both names read and write one
         /// stored value.
         /// </summary>
-        public const string MircPrice_250326 = "PriceMircRusiass";
+        public const string MicPrice_250326 = "PriceMircRusiass";
 
-        public const string Price_Mirc_Rusiass = "PriceMircRusiass";
+        public const string Price_Mic_Rusiass = "PriceMircRusiass";
     }
 }

@@ -411,7 +411,7 @@ namespace WellaRex.ViewModel
                     IsLogin = AppManager.Current.Account.IsLogin;
                     // Checked again on every login change, so a store user who has just logged in
                     // starts the product load.
-                    MircLaunchBusiness();
+                    MicLaunchBusiness();
                 }));
             }
             catch (Exception)
@@ -419,7 +419,7 @@ namespace WellaRex.ViewModel
             }
         }
 
-        public void MircLaunchBusiness()
+        public void MicLaunchBusiness()
         {
             try
             {
@@ -441,7 +441,7 @@ namespace WellaRex.ViewModel
             try
             {
                 // In every branch the products load only while GoodsPurchaseList is null, whatever
-                // the platform or IsMicRussia. Unlike MircLaunchBusiness, login is not required.
+                // the platform or IsMicRussia. Unlike MicLaunchBusiness, login is not required.
                 if (AppInfo.Current.Platform == PublishPlatform.WindowsStore && AppInfo.Current.IsMicRussia && UserAccountHelper.GoodsPurchaseList == null)
                 {
                     LoadMicrosoftStoreProduct();
@@ -479,7 +479,7 @@ namespace WellaRex.ViewModel
         {
             // Fetches the products of the app's price group, then stores the converted goods in
             // the static UserAccountHelper.GoodsPurchaseList. That non-null value is what stops
-            // MircLaunchBusiness and StripAndPayPalPriceBeforehandLoad from loading again.
+            // MicLaunchBusiness and StripAndPayPalPriceBeforehandLoad from loading again.
             ProductInfo[] productInfos =
                 await AppManager.Current.ProductManager.GetProductsAsync(AppInfo.Current.PriceGroupName);
             UserAccountHelper.GoodsPurchaseList = GoodsTransHelp.DownLoadGoodsForInternet(productInfos);
