@@ -1,6 +1,6 @@
 /*
- * Turns byte counts into text with a unit, totals a folder tree's size, and makes file or folder
- * paths unique by adding a number in parentheses.
+ * Turns byte counts into text with a unit, totals a folder tree's size, makes file or folder
+ * paths unique by adding a number in parentheses, and checks that a folder can be written.
  */
 using System;
 using System.IO;
@@ -90,6 +90,28 @@ namespace WellaRex.Utils
                 return DuplicateNameVerify(fileName, sufix, count);
             }
             return newFilePath;
+        }
+
+        /// <summary>
+        /// True when a file can be created in the folder; the probe file is deleted on close.
+        /// </summary>
+        public static bool IsDirectoryWritable(string directory)
+        {
+            try
+            {
+                using (File.Create(Path.Combine(directory, Path.GetRandomFileName()), 1, FileOptions.DeleteOnClose))
+                {
+                }
+                return true;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
         }
 
         /// <summary>

@@ -1009,7 +1009,7 @@ namespace WellaRex.ViewModel
                         // compress is refused with the permission tip.
                         // Otherwise the output goes beside the first file: C:\A\x.txt and
                         // C:\A\y.txt compress into C:\A.
-                        var isReadOnly = !IsDirectoryWritable(Path.GetDirectoryName(files.First()));
+                        var isReadOnly = !FileInfoHelper.IsDirectoryWritable(Path.GetDirectoryName(files.First()));
                         if (isReadOnly)
                         {
                             PromptInfoWindow.Instance.ShowTipInfo(LanguageHelper.GetValue("InsufficientPermissions"), 2);
@@ -1133,25 +1133,6 @@ namespace WellaRex.ViewModel
                 }
             }
         }
-        private static bool IsDirectoryWritable(string directory)
-        {
-            try
-            {
-                using (File.Create(Path.Combine(directory, Path.GetRandomFileName()), 1, FileOptions.DeleteOnClose))
-                {
-                }
-                return true;
-            }
-            catch (UnauthorizedAccessException)
-            {
-                return false;
-            }
-            catch (IOException)
-            {
-                return false;
-            }
-        }
-
         private void SetFunctionIcon()
         {
             // Switches to the haiImage icon set; the Word and PPT icons keep their default paths.

@@ -1293,7 +1293,7 @@ namespace WellaRex.ViewModel
                         // Tries to create a file in the first file's folder. If that fails, an
                         // insufficient-permissions tip appears and compression stops before the
                         // window is hidden.
-                        if (!IsDirectoryWritable(Path.GetDirectoryName(files.First())))
+                        if (!FileInfoHelper.IsDirectoryWritable(Path.GetDirectoryName(files.First())))
                         {
                             PromptInfoWindow.Instance.ShowTipInfo(LanguageHelper.GetValue("InsufficientPermissions"));
                             return;
@@ -1469,25 +1469,6 @@ namespace WellaRex.ViewModel
                 }
             }
 
-        }
-
-        private static bool IsDirectoryWritable(string directory)
-        {
-            try
-            {
-                using (File.Create(Path.Combine(directory, Path.GetRandomFileName()), 1, FileOptions.DeleteOnClose))
-                {
-                }
-                return true;
-            }
-            catch (UnauthorizedAccessException)
-            {
-                return false;
-            }
-            catch (IOException)
-            {
-                return false;
-            }
         }
 
         public void UpadteShowToRate()
