@@ -37,6 +37,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
+using SkiaSharp;
 using static EventBuiredReport.SendToZenveTor;
 using System.Windows;
 using WellaRex.View;
@@ -860,6 +861,8 @@ namespace WellaRex.ViewModel
 						imageCompressQuality = 60;
 						newPath += ".jpeg";
 					}
+					else if (IsWebp)
+						newPath += ".webp";
 
 					try
 					{
@@ -872,7 +875,13 @@ namespace WellaRex.ViewModel
 						Directory.CreateDirectory(Path.GetDirectoryName(newPath));
 						// The codec follows the format flags above, and the original format uses the
 						// source's RawFormat.
-						bitmap.Save(newPath, GetEncoder(IsOriginalFormat ? originalImage.RawFormat : IsPng ? ImageFormat.Png : IsJpeg ? ImageFormat.Jpeg : originalImage.RawFormat), myEncoderParameters);
+						if (IsWebp)
+						{
+							using (var output = File.Create(newPath))
+								SaveWebp(bitmap, output, imageCompressQuality);
+						}
+						else
+							bitmap.Save(newPath, GetEncoder(IsOriginalFormat ? originalImage.RawFormat : IsPng ? ImageFormat.Png : IsJpeg ? ImageFormat.Jpeg : originalImage.RawFormat), myEncoderParameters);
 						myEncoderParameters.Dispose();
 						myEncoderParameter.Dispose();
 						if (SettingService.Instance.IsOpenFolder)
@@ -931,6 +940,21 @@ namespace WellaRex.ViewModel
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// GDI+ has no WebP encoder, so the image goes to SkiaSharp's WebP encoder through a
+		/// lossless PNG in memory, at the same 0 to 100 quality.
+		/// </summary>
+		internal static void SaveWebp(Image image, Stream output, long quality)
+		{
+			using (var png = new MemoryStream())
+			{
+				image.Save(png, ImageFormat.Png);
+				png.Position = 0;
+				using (var bitmap = SKBitmap.Decode(png))
+					bitmap.Encode(output, SKEncodedImageFormat.Webp, (int)quality);
+			}
 		}
 
 		/// <summary>
@@ -1025,7 +1049,10 @@ namespace WellaRex.ViewModel
                 eps.Param[0] = new EncoderParameter(Encoder.Quality, mid);
                 stream.SetLength(0);
                 stream.Position = 0;
-                img.Save(stream, iciinfo, eps);
+                if (isWebp)
+                    SaveWebp(img, stream, mid);
+                else
+                    img.Save(stream, iciinfo, eps);
 
                 // Accepts any length from targetLen minus nearlyLen up to targetLen.
                 if (stream.Length >= minLen && (stream.Length <= targetLen))
@@ -1051,9 +1078,10 @@ namespace WellaRex.ViewModel
             }
 
             // The image is rebuilt from the last searched stream, so its format is targetFormat.
+            // WebP bytes, which GDI+ can't read, are written out as they are.
             img.Dispose();
             stream.Position = 0;
-            img = Image.FromStream(stream);
+            img = isWebp ? null : Image.FromStream(stream);
             var newPath = filePath;
             if (ExportOrginalPath)
             {
@@ -1074,12 +1102,17 @@ namespace WellaRex.ViewModel
                 StartQuality = 60;
                 newPath += ".jpeg";
             }
+            else if (IsWebp)
+                newPath += ".webp";
             Directory.CreateDirectory(Path.GetDirectoryName(newPath));
 
             // Saving uses the searched encoder and quality, and the returned size is read from
             // the written file.
-            img.Save(newPath, iciinfo, eps);
-            img.Dispose();
+            if (isWebp)
+                File.WriteAllBytes(newPath, stream.ToArray());
+            else
+                img.Save(newPath, iciinfo, eps);
+            img?.Dispose();
             stream.Dispose();
             eps.Dispose();
             var info = new FileInfo(newPath);

@@ -482,8 +482,7 @@ namespace WellaRex.ViewModels
                     {
                         _file = Path.Combine(TargetFolderName, Path.GetFileNameWithoutExtension(filePath) + "_1");
                     }
-                    // Checked in order: original extension, then .png, then .jpeg. When none of
-                    // the three flags is set, the name gets no extension.
+                    // Checked in order: original extension, then .png, .jpeg and .webp.
                     if (IsOriginalFormat)
                     {
                         _file += Path.GetExtension(filePath);
@@ -497,6 +496,10 @@ namespace WellaRex.ViewModels
                         qualityPercentage = 60L;
                         _file += ".jpeg";
                     }
+                    else if (IsWebp)
+                    {
+                        _file += ".webp";
+                    }
 
                     try
                     {
@@ -508,7 +511,15 @@ namespace WellaRex.ViewModels
                         // The codec follows the chosen output format, or the source image's raw
                         // format when no conversion is chosen.
                         var outputFormat = IsOriginalFormat ? image.RawFormat : IsPng ? ImageFormat.Png : IsJpeg ? ImageFormat.Jpeg : image.RawFormat;
-                        bitmap.Save(_file, GetEncoder(outputFormat), encoderParams);
+                        if (IsWebp)
+                        {
+                            using (var output = File.Create(_file))
+                                WellaRex.ViewModel.CompressImageViewModel.SaveWebp(bitmap, output, qualityPercentage);
+                        }
+                        else
+                        {
+                            bitmap.Save(_file, GetEncoder(outputFormat), encoderParams);
+                        }
                         encoderParams.Dispose();
                         parameter.Dispose();
 
