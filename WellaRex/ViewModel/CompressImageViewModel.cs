@@ -878,7 +878,8 @@ namespace WellaRex.ViewModel
 						if (IsWebp)
 						{
 							using (var output = File.Create(newPath))
-								SaveWebp(bitmap, output, imageCompressQuality);
+							using (var webp = ToSkBitmap(bitmap))
+								webp.Encode(output, SKEncodedImageFormat.Webp, (int)imageCompressQuality);
 						}
 						else
 							bitmap.Save(newPath, GetEncoder(IsOriginalFormat ? originalImage.RawFormat : IsPng ? ImageFormat.Png : IsJpeg ? ImageFormat.Jpeg : originalImage.RawFormat), myEncoderParameters);
@@ -943,17 +944,16 @@ namespace WellaRex.ViewModel
 		}
 
 		/// <summary>
-		/// GDI+ has no WebP encoder, so the image goes to SkiaSharp's WebP encoder through a
-		/// lossless PNG in memory, at the same 0 to 100 quality.
+		/// GDI+ has no WebP encoder, so the image is handed to SkiaSharp through a lossless PNG
+		/// in memory; SkiaSharp's WebP encoder takes the same 0 to 100 quality.
 		/// </summary>
-		internal static void SaveWebp(Image image, Stream output, long quality)
+		internal static SKBitmap ToSkBitmap(Image image)
 		{
 			using (var png = new MemoryStream())
 			{
 				image.Save(png, ImageFormat.Png);
 				png.Position = 0;
-				using (var bitmap = SKBitmap.Decode(png))
-					bitmap.Encode(output, SKEncodedImageFormat.Webp, (int)quality);
+				return SKBitmap.Decode(png);
 			}
 		}
 
@@ -1041,6 +1041,8 @@ namespace WellaRex.ViewModel
             ImageCodecInfo iciinfo = GetEncoder(targetFormat);
 			long start = Math.Min((long)StartQuality, 100);
 			long end = 100;
+            // For WebP the image is converted once, and only the encoding is repeated.
+            SKBitmap webp = isWebp ? ToSkBitmap(img) : null;
             while (true)
             {
                 // With bounds 20 and 100, the first try is quality 60. When it is too large, the
@@ -1050,7 +1052,7 @@ namespace WellaRex.ViewModel
                 stream.SetLength(0);
                 stream.Position = 0;
                 if (isWebp)
-                    SaveWebp(img, stream, mid);
+                    webp.Encode(stream, SKEncodedImageFormat.Webp, (int)mid);
                 else
                     img.Save(stream, iciinfo, eps);
 
@@ -1113,6 +1115,7 @@ namespace WellaRex.ViewModel
             else
                 img.Save(newPath, iciinfo, eps);
             img?.Dispose();
+            webp?.Dispose();
             stream.Dispose();
             eps.Dispose();
             var info = new FileInfo(newPath);

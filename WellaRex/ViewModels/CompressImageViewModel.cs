@@ -514,7 +514,8 @@ namespace WellaRex.ViewModels
                         if (IsWebp)
                         {
                             using (var output = File.Create(_file))
-                                WellaRex.ViewModel.CompressImageViewModel.SaveWebp(bitmap, output, qualityPercentage);
+                            using (var webp = WellaRex.ViewModel.CompressImageViewModel.ToSkBitmap(bitmap))
+                                webp.Encode(output, SkiaSharp.SKEncodedImageFormat.Webp, (int)qualityPercentage);
                         }
                         else
                         {
